@@ -1,0 +1,263 @@
+/*  DESCRIPTION: Ticker window that scrolls a bitmap of ticker text.
+				This has preferences for scrollrate, smoothness, and the list of feeds to display.
+*****************************************************************/
+
+using System;
+using System.Drawing;		//Graphics
+using System.Drawing.Drawing2D;	//SmoothingMode
+using System.Drawing.Imaging;	//Rendering of tick items and background
+using System.Drawing.Text;		//
+using System.Collections;		//SortedList
+using System.Windows.Forms;
+using System.Timers;			//For Timer
+using System.Globalization;		//CultureInfo
+using RSSNewsTicker;
+
+/// <summary>
+/// Summary description for CTickerControl.
+/// </summary>
+public partial class CTickerControl : CAppBar
+{
+	private int m_nScrollSmoothness;
+	private int m_nScrollInterval;
+	private String m_strTickerText;
+	private Bitmap m_bmpTicker;
+	private System.Timers.Timer m_tmTicker;
+	public preferences _preferences;	//has font, scrolling speed, scrollsmoothness etc.
+	public int _iDisplayedItemCount = 0;	//Return value from StartTicker() functions 
+	private Font _pFont;
+	private int _fontSize;
+	public System.Collections.SortedList _pFeedsList;	// of ITickerData
+	private Boolean _usingItemList = false;
+	private int _nAbsOffset = 0;	//offset to display width between ticker item and source
+	public int m_nTickerWidth;		//ie: (width of one source's items in pixels) + fMarginWidth
+	public int m_nOffset = 0;
+	private Boolean _paintPending;
+	private Rectangle _rect;
+	private Graphics _graph;
+	private Rectangle _destRect;
+
+	//Need to record this offset
+	private int _iCurrentOffset;
+
+
+	/// <summary>
+	/// Left empty on purpose so the background is not erased before each paint, which keeps the
+	/// scrolling from flickering.
+	/// </summary>
+	protected override void OnPaintBackground(PaintEventArgs pe)
+	{
+	} 
+	
+
+	protected override void OnResize(EventArgs e) 
+	{
+		base.OnResize (e);
+
+		if (StartUsingItemList == true)
+		{
+			m_bmpTicker = CreateBitmapFromSortedList();
+			this._destRect.Width = base.ClientRectangle.Width;
+			this._destRect.Height = base.ClientRectangle.Height;
+		}
+	}
+
+	public int StartTicker (preferences pPrefs, bool bRefresh)
+	{
+		if (bRefresh)
+		{
+			m_bmpTicker = null;
+			this._nAbsOffset = 0;
+			this.m_nOffset = 0;
+			this._pFont = new Font (pPrefs.font_name, pPrefs.font_size, (FontStyle)pPrefs.font_style);
+			// Line height rounded up, doubled when title and description get separate lines, plus
+			// 2 pixels. A 15 px font with two lines gives 15*2+2 = 32.
+			this._fontSize = (int) System.Math.Ceiling ((double)this._pFont.Height) * 
+				(pPrefs.useSingleLine ? 1 : 2) + 2;
+				
+			//Here, OnResize fires with the new client size...
+
+			this._idealSize = new Size (base.ClientRectangle.Width, _fontSize);
+			base.ClientSize = new Size (base.ClientRectangle.Width, _fontSize);
+			// The ideal size must be set before SizeAppBar so the shell reserves the new height.
+			SizeAppBar ();
+			
+			_destRect = new Rectangle (0, 0, base.ClientRectangle.Width, this.ClientRectangle.Height);
+		}
+
+		base.Opacity = (double)pPrefs.opacity;
+		//#pixels per smooth scroll
+		m_nScrollSmoothness = pPrefs.scrollsmoothness;
+		//time in ms between smooth scrolls
+		TimerInterval = pPrefs.scrollspeed;
+		m_tmTicker.Start();
+
+		return this._iDisplayedItemCount;
+	}
+
+	public void StopTicker()
+	{
+		m_tmTicker.Stop();
+	}
+
+	public void OnTimer (object myObject, ElapsedEventArgs myEventArgs)
+	{
+		{	
+			//See if our painting task has finished
+			if (_paintPending == false)
+			{
+				// Runs on a timer thread; the flag makes ticks that arrive during a paint slow the
+				// timer down instead of stacking up paints.
+				_paintPending = true;
+										
+				//Just bump the ticker positions by smoothness amount and Invalidate()+Update()
+				if (System.Math.Abs (m_nOffset) >= this.m_nTickerWidth)
+					m_nOffset = 0;
+
+				m_nOffset -= this.m_nScrollSmoothness;
+				_nAbsOffset = m_nOffset;
+				_destRect.X = System.Math.Abs (_nAbsOffset);
+				Invalidate();
+				Update();
+
+				//deceleration back toward the configured interval
+				int i = (int)m_tmTicker.Interval;
+				// Adaptive interval: each finished paint takes 1 ms off, down to the configured
+				// interval, and each busy tick adds 1 ms, up to the configured interval plus 20.
+				// For 50 ms the range is 50..70.
+				if (i > this.m_nScrollInterval)
+					m_tmTicker.Interval = (i - 1);	//deceleration: 1ms per cycle
+			}
+			else
+			{
+				//still painting, so lengthen the timer interval
+				int i = (int)m_tmTicker.Interval;
+				if (i < (this.m_nScrollInterval + 20))
+					m_tmTicker.Interval = (i + 1);	//accelleration: 1ms per cycle
+			}
+		}
+
+	}
+
+	/* This draws the ticker text repeatedly into a bitmap wide enough for the client
+	area plus one copy of the text.
+	*/
+	protected Bitmap CreateBitmap (String pTextinTicker)
+	{
+		IntPtr hWnd = this.Handle;
+		
+		Graphics g = Graphics.FromHwnd(hWnd);
+
+		Font stringFont1 = new Font(_preferences.font_name, _preferences.font_size);
+		
+		System.Drawing.Color color1 = System.Drawing.Color.FromArgb (_preferences.background_color.r, 
+			_preferences.background_color.g, _preferences.background_color.b);
+		System.Drawing.Color color2 = color1;
+		SolidBrush bgBrush = new SolidBrush(color2);
+
+		System.Drawing.Color color3 = System.Drawing.Color.FromArgb (_preferences.text_color.r, 
+			_preferences.text_color.g, _preferences.text_color.b);
+		System.Drawing.Color color4 = color3;
+		SolidBrush strBrush = new SolidBrush(color4);
+
+		SizeF stringSize = g.MeasureString (pTextinTicker, stringFont1);
+		m_nTickerWidth = (int)stringSize.Width;	//Width of the ticker text
+
+		Rectangle s2 = base.ClientRectangle;
+		//Number of repeated sources we need to include in tickerbitmap
+		int twoTickers = s2.Width + m_nTickerWidth;
+		// Enough copies to cover the client width plus one text width. For client 800 and text
+		// 300: 1100/300+1 = 4 copies.
+		int iNumCopiesOfTicker = twoTickers / m_nTickerWidth + 1;
+
+		Rectangle s = base.ClientRectangle;
+
+		Bitmap bm = new Bitmap(twoTickers, s.Height, g);
+		Graphics g2 = Graphics.FromImage(bm);
+		
+		g2.FillRectangle (bgBrush, 0, 0, twoTickers, s.Height);
+
+		int iPass=0;
+		while (iPass < iNumCopiesOfTicker)
+		{
+			// Every copy starts 20 px to the right of its slot.
+			g2.DrawString (pTextinTicker, stringFont1, strBrush, new PointF (m_nTickerWidth * iPass + 20, 0)); 
+			iPass++;
+		}
+		
+		return bm;
+	}
+
+	//--------------------------------------------
+	public int TimerInterval
+	{
+		get { return (int)m_tmTicker.Interval; }
+		set 
+		{ 
+			//Initial Value for Accelleration/deccelleration scroll rate interval
+			this.m_nScrollInterval = value; 
+			// Sets the base interval that the adaptive timing moves toward, and resets the current
+			// interval to that value.
+			m_tmTicker.Interval = value; 
+		}
+	}
+
+	public bool StartUsingItemList
+	{
+		get { return _usingItemList; }
+		set 
+		{
+			if (value == true)
+			{
+				m_bmpTicker = null;
+			}
+
+			//Stop any dynamic item generation and iterate used assigned lists of ITickerData items
+			_usingItemList = value; 
+		}
+	}
+	public int  ScrollSmoothness
+	{
+		//pixels moved per scroll tick
+		get { return m_nScrollSmoothness; }
+		set { m_nScrollSmoothness = value; }
+	}
+
+	public String TickerText
+	{
+		get
+		{
+			return m_strTickerText;
+		}
+		set
+		{
+			m_strTickerText = value;
+
+			// Rebuilt only when a bitmap already exists; otherwise it is created later.
+			if (m_bmpTicker != null)
+				m_bmpTicker = CreateBitmap (m_strTickerText);
+		}
+	}
+
+	public SortedList FeedList
+	{
+		//We'll need to maintain this in sync with the list of items...
+		set 
+		{
+			_pFeedsList = value;
+			//recompute ticker bitmap
+			m_bmpTicker = null;
+		}
+		get {return _pFeedsList; }
+	}
+	
+	public int get_TickerWidth ()
+	{
+		// Returns the current scroll offset, despite the name.
+		return this._nAbsOffset;
+	}
+	public void set_TickerPreferences(preferences pPrefs)
+	{
+		this._preferences = pPrefs;
+	}
+}
