@@ -4,9 +4,33 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The shell's APPBARDATA: what SHAppBarMessage reads and, for a position query, writes back.
+/// </summary>
+public struct _AppBarData
+{
+	public uint cbSize;
+	public IntPtr hWnd;
+	public uint uCallbackMessage;
+	public uint uEdge;
+	public int left, top, right, bottom;	//rc
+	public IntPtr lParam;
+}
 
 public partial class CAppBar:Form
 {
+	private const uint ABM_NEW = 0;
+	private const uint ABM_REMOVE = 1;
+	private const uint ABM_QUERYPOS = 2;
+	private const uint ABM_SETPOS = 3;
+	private const uint ABM_ACTIVATE = 6;
+	private const uint ABM_WINDOWPOSCHANGED = 9;
+	private const int ABE_LEFT = 0;
+	private const int ABE_TOP = 1;
+	private const int ABE_RIGHT = 2;
+	private const int ABE_BOTTOM = 3;
 	private const int ABN_POSCHANGED = 1;
 	private const int ABN_FULLSCREENAPP = 2;
 	private const int ABN_WINDOWARRANGE = 3;
@@ -123,5 +147,83 @@ public partial class CAppBar:Form
 	protected virtual void OnSizeChanged(Object pObj, EventArgs e)
 	{ 
 		SizeAppBar();
+	}
+
+	//Register with the shell as an appbar on the given edge (ABE_LEFT..ABE_BOTTOM) and dock there.
+	public unsafe void RegisterAppBar(int edge)
+	{
+		_abd = (_AppBarData*)Marshal.AllocHGlobal(sizeof(_AppBarData));
+		*_abd = new _AppBarData();
+		_abd->cbSize = (uint)sizeof(_AppBarData);
+		_abd->hWnd = this.Handle;
+
+		IntPtr name = Marshal.StringToHGlobalAnsi("AppBarMessage");
+		_appBarCallback = (int)Module.RegisterWindowMessageA((sbyte*)name);
+		Marshal.FreeHGlobal(name);
+		_abd->uCallbackMessage = (uint)_appBarCallback;
+
+		_isAppBarRegistered = Module.SHAppBarMessage(ABM_NEW, _abd) != 0;
+		_appBarDock = edge;
+		SizeAppBar();
+	}
+
+	public unsafe void UnregisterAppBar()
+	{
+		if (!_isAppBarRegistered)
+			return;
+		Module.SHAppBarMessage(ABM_REMOVE, _abd);
+		_isAppBarRegistered = false;
+		Marshal.FreeHGlobal((IntPtr)_abd);
+		_abd = null;
+	}
+
+	//Propose the screen's strip on the docked edge at the ideal size and move to what the shell grants.
+	public unsafe void SizeAppBar()
+	{
+		if (!_isAppBarRegistered)
+			return;
+		Rectangle screen = Screen.PrimaryScreen.Bounds;
+		_abd->uEdge = (uint)_appBarDock;
+		_abd->left = screen.Left;
+		_abd->top = screen.Top;
+		_abd->right = screen.Right;
+		_abd->bottom = screen.Bottom;
+		FitToEdge();
+		Module.SHAppBarMessage(ABM_QUERYPOS, _abd);
+		//the shell may move the proposed edge away from other bars: keep the ideal thickness
+		FitToEdge();
+		Module.SHAppBarMessage(ABM_SETPOS, _abd);
+		this.Bounds = Rectangle.FromLTRB(_abd->left, _abd->top, _abd->right, _abd->bottom);
+	}
+
+	private unsafe void FitToEdge()
+	{
+		switch (_appBarDock)
+		{
+			case ABE_LEFT:
+				_abd->right = _abd->left + _idealSize.Width;
+				break;
+			case ABE_RIGHT:
+				_abd->left = _abd->right - _idealSize.Width;
+				break;
+			case ABE_BOTTOM:
+				_abd->top = _abd->bottom - _idealSize.Height;
+				break;
+			default:
+				_abd->bottom = _abd->top + _idealSize.Height;
+				break;
+		}
+	}
+
+	public unsafe void AppBarActivate()
+	{
+		if (_isAppBarRegistered)
+			Module.SHAppBarMessage(ABM_ACTIVATE, _abd);
+	}
+
+	public unsafe void AppBarPosChanged()
+	{
+		if (_isAppBarRegistered)
+			Module.SHAppBarMessage(ABM_WINDOWPOSCHANGED, _abd);
 	}
 }

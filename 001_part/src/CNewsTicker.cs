@@ -19,7 +19,32 @@ using XmlFeeds;	//About,
 /// </summary>
 internal partial class CNewsTicker : CTickerControl
 {
+	[STAThread]
+	static void Main()
+	{
+		Application.Run(new CNewsTicker(LoadPreferences()));
+	}
 
+	public CNewsTicker(preferences pPrefs)
+	{
+		InitializeComponent();
+		InitForm();
+		_pToolTip = new ToolTip();
+		set_TickerPreferences(pPrefs);
+		_bShouldRunTicker = true;
+	}
+
+	//Read prefs.xml back the way SavePreferences writes it; with no file, the defaults
+	public static preferences LoadPreferences()
+	{
+		String xmlFile = Path.Combine(System.Environment.GetFolderPath(
+			System.Environment.SpecialFolder.ApplicationData), "RSSNewsTicker\\") + "prefs.xml";
+		if (!File.Exists(xmlFile))
+			return new preferences();
+		XmlSerializer xs = new XmlSerializer(typeof(preferences));
+		using (FileStream fs = new FileStream(xmlFile, FileMode.Open, FileAccess.Read))
+			return (preferences)xs.Deserialize(fs);
+	}
 
 	//Ticker app start: load the xml file of feed Uris and start the ticker
 	public void RunTicker()
@@ -344,6 +369,28 @@ internal partial class CNewsTicker : CTickerControl
 	{
 		if (_bShouldRunTicker)
 			StartTicker (_preferences, false);
+	}
+
+	//A left click hands the link of the headline under the pointer to the browser
+	private void TickerMouseDown(Object Sender, MouseEventArgs Args)
+	{
+		if (Args.Button != MouseButtons.Left || _pFeedsList == null || m_nTickerWidth <= 0)
+			return;
+		// The strip is scrolled by the offset and repeats every m_nTickerWidth pixels.
+		int x = (Args.X + System.Math.Abs(get_TickerWidth())) % m_nTickerWidth;
+		foreach (rssFeed feed in new System.Collections.ArrayList(_pFeedsList.Values))
+		{
+			if (!feed.enabled)
+				continue;
+			foreach (CRSSDataItem item in new System.Collections.ArrayList(feed._itemsTable.Values))
+			{
+				if (x >= item._leftExtent && x < item._rightExtent)
+				{
+					LaunchLink(item.Link);
+					return;
+				}
+			}
+		}
 	}
 
 	//------------------------ TickerMouseMove-

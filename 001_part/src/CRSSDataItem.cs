@@ -47,6 +47,38 @@ internal partial class CRSSDataItem : ITickerData, ICloneable
 	{
 	}
 
+	public CRSSDataItem(rssFeed feed, String title, String link, String description, DateTime date,
+		String subject, preferences prefs, int iItemNumber)
+	{
+		_feed = feed;
+		_title = title;
+		__link = link;
+		_description = description;
+		_date = date;
+		_subject = subject;
+		_preferences = prefs;
+		_iItemNumber = iItemNumber;
+		_OptionalElements = new System.Collections.SortedList();
+		_key = feed.title + title + link;
+	}
+
+	//Title, then unless excluded the description without its HTML markup, cut to the description
+	//length: on the same line, or on a second line
+	public override String String
+	{
+		get
+		{
+			if (_preferences.excludeDescription || _description == null)
+				return _title;
+			String description = System.Text.RegularExpressions.Regex.Replace(_description, "<[^>]*>", " ");
+			description = System.Net.WebUtility.HtmlDecode(description);
+			description = System.Text.RegularExpressions.Regex.Replace(description, @"\s+", " ").Trim();
+			if (description.Length > _preferences.descriptionLength)
+				description = description.Substring(0, _preferences.descriptionLength);
+			return _title + (_preferences.useSingleLine ? " - " : "\n") + description;
+		}
+	}
+
 	/// <summary>
 	/// Copies the fields through the constructor, then clones the optional elements list so the
 	/// copy can be changed without touching the source; _OptionalElements must not be null here.

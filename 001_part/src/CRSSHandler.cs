@@ -58,6 +58,144 @@ internal partial class CRSSHandler
 		
 
 
+	//Read the feed list into _feedsTable (keyed by title) and download the enabled feeds
+	public void LoadFeedlist(String xmlFeed, ValidationEventHandler veh)
+	{
+		_pfeeds = new feeds();
+		if (File.Exists(xmlFeed))
+		{
+			XmlReaderSettings settings = new XmlReaderSettings();
+			settings.ValidationEventHandler += veh;
+			XmlSerializer xs = new XmlSerializer(typeof(feeds));
+			using (XmlReader r = XmlReader.Create(xmlFeed, settings))
+				_pfeeds = (feeds)xs.Deserialize(r);
+		}
+		foreach (rssFeed feed in _pfeeds.feed)
+		{
+			feed._itemsTable = new SortedList();
+			_feedsTable[feed.title] = feed;
+		}
+		RefreshFeeds(false);
+	}
+
+	//Download and parse every enabled feed; disabled feeds lose their items
+	private void RefreshFeeds (bool force_download)
+	{
+		_mutex.WaitOne();
+		try
+		{
+			foreach (rssFeed feed in new ArrayList(_feedsTable.Values))
+			{
+				if (!feed.enabled)
+				{
+					RemoveItemsFromFeed(feed);
+					continue;
+				}
+				// A failed download is tried once more when the preferences ask for it.
+				int iTries = _preferences.retryFailedDownloads ? 2 : 1;
+				for (int i = 0; i < iTries; i++)
+				{
+					try
+					{
+						DownloadFeed(feed);
+						break;
+					}
+					catch (Exception pE)
+					{
+						feed.statusMessage = pE.Message;
+					}
+				}
+			}
+		}
+		finally
+		{
+			_mutex.ReleaseMutex();
+		}
+	}
+
+	private void DownloadFeed (rssFeed feed)
+	{
+		System.Net.HttpWebRequest request = 
+			System.Net.WebRequest.Create(feed.link) as System.Net.HttpWebRequest;
+		request.Timeout = 60*1000;
+		SetupProxy(_preferences, request);
+
+		XmlDocument xmlFeed = new XmlDocument();
+		xmlFeed.XmlResolver = null;
+		using (WebResponse response = request.GetResponse())
+			xmlFeed.Load(response.GetResponseStream());
+
+		FeedInfo info = ParseFeed(feed, xmlFeed);
+		SortedList itemsTable = new SortedList();
+		foreach (CRSSDataItem item in info._itemsList)
+			itemsTable.Add(item.ItemNumberInFeed, item);
+		feed._itemsTable = itemsTable;
+
+		XmlNode imageUrl = xmlFeed.SelectSingleNode("//*[local-name()='image']/*[local-name()='url']");
+		feed._image = (imageUrl != null) ? CreateImageForFeed(imageUrl.InnerText.Trim()) : null;
+
+		feed.lastretrieved = DateTime.Now;
+		feed.statusMessage = "OK";
+	}
+
+	//RSS 0.9x/2.0 and RSS 1.0 items: the known elements go to their fields, the others to
+	//_OptionalElements
+	private FeedInfo ParseFeed (rssFeed feed, XmlDocument xmlFeed)
+	{
+		ArrayList itemsList = new ArrayList();
+		foreach (XmlNode node in xmlFeed.SelectNodes("//*[local-name()='item']"))
+		{
+			String title = null, link = null, description = null, subject = null;
+			DateTime date = DateTime.MinValue;
+			SortedList optional = new SortedList();
+			foreach (XmlNode child in node.ChildNodes)
+			{
+				if (child.NodeType != XmlNodeType.Element)
+					continue;
+				String text = child.InnerText.Trim();
+				switch (child.LocalName)
+				{
+					case "title": title = text; break;
+					case "link": link = text; break;
+					case "description": description = text; break;
+					case "pubDate":
+					case "date": DateTime.TryParse(text, out date); break;
+					case "subject":
+					case "category": subject = text; break;
+					default: optional[child.Name] = text; break;
+				}
+			}
+			CRSSDataItem item = new CRSSDataItem(feed, title, link, description, date, subject,
+				_preferences, itemsList.Count);
+			item._OptionalElements = optional;
+			itemsList.Add(item);
+		}
+		return new FeedInfo(xmlFeed, itemsList);
+	}
+
+	//Send the request directly, through the system proxy, or through the manual proxy
+	public void SetupProxy(preferences prefs, HttpWebRequest request)
+	{
+		switch (prefs.firewall_usage)
+		{
+			case tFIREWALL_USAGE.IE:
+				request.Proxy = WebRequest.GetSystemWebProxy();
+				request.Proxy.Credentials = CredentialCache.DefaultCredentials;
+				break;
+			case tFIREWALL_USAGE.MANUAL:
+				firewall conf = prefs.firewall_conf;
+				WebProxy proxy = new WebProxy(conf.ip_address, Convert.ToInt32(conf.port));
+				proxy.BypassProxyOnLocal = conf.bypass_local;
+				if (conf.user != null && conf.user.Length > 0)
+					proxy.Credentials = new NetworkCredential(conf.user, conf.password, conf.domain);
+				request.Proxy = proxy;
+				break;
+			default:
+				request.Proxy = null;
+				break;
+		}
+	}
+
 	//Clear the list of RSS items from a preexisting feed and reset its retrieval time
 	private void RemoveItemsFromFeed(rssFeed feed)
 	{

@@ -40,6 +40,28 @@ public partial class CTickerControl : CAppBar
 	//Need to record this offset
 	private int _iCurrentOffset;
 
+	//pixels left after each title, image and item in the strip
+	private const int ItemMargin = 20;
+
+	public CTickerControl()
+	{
+		m_tmTicker = new System.Timers.Timer();
+		m_tmTicker.Elapsed += new ElapsedEventHandler(this.OnTimer);
+	}
+
+	protected override void OnPaint(PaintEventArgs pe)
+	{
+		if (m_bmpTicker == null)
+		{
+			if (StartUsingItemList)
+				m_bmpTicker = CreateBitmapFromSortedList();
+			else if (m_strTickerText != null)
+				m_bmpTicker = CreateBitmap(m_strTickerText);
+		}
+		if (m_bmpTicker != null)
+			pe.Graphics.DrawImage(m_bmpTicker, base.ClientRectangle, _destRect, GraphicsUnit.Pixel);
+		_paintPending = false;
+	}
 
 	/// <summary>
 	/// Left empty on purpose so the background is not erased before each paint, which keeps the
@@ -185,6 +207,88 @@ public partial class CTickerControl : CAppBar
 			iPass++;
 		}
 		
+		return bm;
+	}
+
+	/* Draws the enabled feeds of _pFeedsList (title, channel image, then each item's String) into one
+	strip, repeated like CreateBitmap's text so that scrolling wraps round without a seam. Each item's
+	place in the first copy is recorded for hit-testing.
+	*/
+	protected Bitmap CreateBitmapFromSortedList()
+	{
+		Graphics g = Graphics.FromHwnd(this.Handle);
+		Font font = new Font(_preferences.font_name, _preferences.font_size, (FontStyle)_preferences.font_style);
+		SolidBrush bgBrush = new SolidBrush(System.Drawing.Color.FromArgb(_preferences.background_color.r,
+			_preferences.background_color.g, _preferences.background_color.b));
+		SolidBrush strBrush = new SolidBrush(System.Drawing.Color.FromArgb(_preferences.text_color.r,
+			_preferences.text_color.g, _preferences.text_color.b));
+		Rectangle s = base.ClientRectangle;
+
+		//Lay out one copy: feed titles and items as text, channel images as BmpTickerItems
+		ArrayList texts = new ArrayList();		//of DictionaryEntry: x position, text
+		ArrayList images = new ArrayList();		//of BmpTickerItem
+		int x = 0;
+		_iDisplayedItemCount = 0;
+		if (_pFeedsList != null)
+		{
+			foreach (rssFeed feed in new ArrayList(_pFeedsList.Values))
+			{
+				if (!feed.enabled)
+					continue;
+				if (!_preferences.excludeTitle)
+				{
+					texts.Add(new DictionaryEntry(x, feed.title));
+					x += (int)g.MeasureString(feed.title, font).Width + ItemMargin;
+				}
+				if (feed._image != null)
+				{
+					BmpTickerItem bmpItem = new BmpTickerItem();
+					bmpItem.iItemIndex = _iDisplayedItemCount;
+					bmpItem.pbmp = new Bitmap(feed._image, System.Math.Max(1, feed._image.Width * s.Height / feed._image.Height), s.Height);
+					bmpItem.iStartPos = x;
+					bmpItem.iEndPos = x + bmpItem.pbmp.Width;
+					images.Add(bmpItem);
+					x = bmpItem.iEndPos + ItemMargin;
+				}
+				foreach (CRSSDataItem item in new ArrayList(feed._itemsTable.Values))
+				{
+					String text = item.String;
+					item._titleLength = (int)g.MeasureString(item._title, font).Width;
+					item._loc1 = new Point(x, 0);
+					item._leftExtent = x;
+					item._rightExtent = x + (int)g.MeasureString(text, font).Width;
+					texts.Add(new DictionaryEntry(x, text));
+					x = item._rightExtent + ItemMargin;
+					_iDisplayedItemCount++;
+				}
+			}
+		}
+		m_nTickerWidth = System.Math.Max(x, 1);
+
+		//Enough copies to cover the client width plus one strip width, as in CreateBitmap
+		int twoTickers = s.Width + m_nTickerWidth;
+		Bitmap bm = new Bitmap(twoTickers, System.Math.Max(s.Height, 1), g);
+		Graphics g2 = Graphics.FromImage(bm);
+		Image background = null;
+		if (_preferences.use_background_image && System.IO.File.Exists(_preferences.background_image))
+			background = Image.FromFile(_preferences.background_image);
+		else
+			g2.FillRectangle(bgBrush, 0, 0, twoTickers, s.Height);
+
+		for (int iCopy = 0; iCopy * m_nTickerWidth < twoTickers; iCopy++)
+		{
+			int left = iCopy * m_nTickerWidth;
+			if (background != null)
+				g2.DrawImage(background, left, 0, m_nTickerWidth, s.Height);
+			foreach (DictionaryEntry text in texts)
+				g2.DrawString((String)text.Value, font, strBrush, new PointF(left + (int)text.Key, 0));
+			foreach (BmpTickerItem bmpItem in images)
+				g2.DrawImage(bmpItem.pbmp, left + bmpItem.iStartPos, 0);
+		}
+		if (background != null)
+			background.Dispose();
+		g2.Dispose();
+		g.Dispose();
 		return bm;
 	}
 

@@ -1,17 +1,19 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Security;
 
 /// <summary>
-/// Entry points into the native image; each is bound by the Unmanaged flag rather than DllImport,
-/// so there is no marshalling and callers pass raw pointers.
+/// Entry points into native code. RegisterWindowMessageA and SHAppBarMessage are bound by DllImport
+/// to user32.dll and shell32.dll; the others carry only the Unmanaged flag and have no binding.
+/// Callers pass raw pointers.
 /// </summary>
 internal class Module
 {
     /// <summary>
     /// lpString must point to a null-terminated ANSI string.
     /// </summary>
-    [SuppressUnmanagedCodeSecurity, MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity, DllImport("user32.dll")]
     public static unsafe extern uint RegisterWindowMessageA(sbyte* lpString);
 
     [SuppressUnmanagedCodeSecurity, MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
@@ -20,7 +22,7 @@ internal class Module
     /// <summary>
     /// pData must point to a filled _AppBarData; dwMessage selects the app bar operation.
     /// </summary>
-    [SuppressUnmanagedCodeSecurity, MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity, DllImport("shell32.dll")]
     public static unsafe extern uint SHAppBarMessage(uint dwMessage, _AppBarData* pData);
 
     [SuppressUnmanagedCodeSecurity, MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
