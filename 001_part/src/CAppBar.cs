@@ -70,6 +70,10 @@ public partial class CAppBar:Form
 		this.Size = _idealSize;
 		
 		this.ShowInTaskbar = false;
+
+		//Borderless here too: Mono keeps a bordered form at least the minimum window size high,
+		//whatever CreateParams strips
+		this.FormBorderStyle = FormBorderStyle.None;
 	}
 
 //Functions processes AppBar notofication messages, this a case statement

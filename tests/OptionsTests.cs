@@ -1,0 +1,162 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using RSSNewsTicker;
+using XmlFeeds;
+using Xunit;
+
+// Options... from the ticker's menu: what the dialog changes is applied on OK.
+public class OptionsTests : IDisposable
+{
+	readonly UserFolder _folder = new UserFolder();
+	readonly FeedServer _server = new FeedServer();
+	CNewsTicker _ticker;
+
+	public void Dispose()
+	{
+		_ticker.StopTicker();
+		_ticker.UnregisterAppBar();
+		_ticker.Dispose();
+		_server.Dispose();
+		_folder.Dispose();
+	}
+
+	void Start(params string[] titles)
+	{
+		foreach (string title in titles)
+			_server.Put(title + ".xml", FeedServer.Rss(title, title + "1"));
+		_folder.Feeds(titles.SelectMany(t => new[] { t, _server.Url(t + ".xml") }).ToArray());
+		_ticker = new CNewsTicker(CNewsTicker.LoadPreferences());
+		_ticker.Show();
+		Ui.WaitFor(() => _ticker.FeedList != null && _ticker._iDisplayedItemCount == titles.Length);
+	}
+
+	void WithOptions(Action<OptionsDialog> change)
+	{
+		Ui.OnDialog("OptionsDialog", dialog => { change((OptionsDialog)dialog); Ui.Click(dialog, "OK"); });
+		Ui.Call(_ticker, "contextMenu2_Click", _ticker, EventArgs.Empty);
+	}
+
+	static void Validate(OptionsDialog dialog, string handler, Control control)
+	{
+		Ui.Call(dialog, handler, control, new CancelEventArgs());
+	}
+
+	string[] Shown()
+	{
+		return _ticker.FeedList.Values.Cast<rssFeed>().SelectMany(f => f._itemsTable.Values.Cast<CRSSDataItem>())
+			.Select(i => i._title).ToArray();
+	}
+
+	[Fact]
+	public void OptionsTab_SpeedOpacityDescriptionLinesTitleAndLocation_AppliedOnOk()
+	{
+		Start("A");
+
+		WithOptions(dialog =>
+		{
+			Ui.Get<TrackBar>(dialog, "ScrollSpeedSlider").Value = 20;
+			Ui.Get<TrackBar>(dialog, "opacityBar").Value = 16;
+			TextBox length = Ui.Get<TextBox>(dialog, "descLengthTextBox");
+			length.Text = "4";
+			Validate(dialog, "descLengthTextBox_Validating", length);
+			Ui.Get<CheckBox>(dialog, "cbSingleLine").Checked = true;
+			Ui.Get<CheckBox>(dialog, "cbExcludeTitle").Checked = true;
+			ComboBox location = Ui.Get<ComboBox>(dialog, "appbarLocation");
+			location.SelectedIndex = 3;
+			Validate(dialog, "appbarLocation_Validating", location);
+		});
+
+		preferences prefs = _ticker._preferences;
+		Assert.Equal(20, _ticker.TimerInterval);
+		Assert.Equal(0.8, _ticker.Opacity, 2);
+		Assert.Equal(3, prefs.dockStyle);
+		int oneLine = (int)Math.Ceiling((double)new System.Drawing.Font("DejaVu Sans", 10).Height) + 2;
+		Ui.WaitFor(() => _ticker.Bounds == new System.Drawing.Rectangle(0, Screen.PrimaryScreen.Bounds.Bottom - oneLine,
+			Screen.PrimaryScreen.Bounds.Width, oneLine));
+		CRSSDataItem item = (CRSSDataItem)_ticker.FeedList.Values.Cast<rssFeed>().First()._itemsTable[0];
+		Assert.Equal("A1 - Abou", item.String);
+		Assert.Equal(0, item._leftExtent);	//no feed title before it
+	}
+
+	[Fact]
+	public void FeedsTab_AddRemoveAndDisable_DownloadedAndSavedOnOk()
+	{
+		Start("A", "B");
+		_server.Put("C.xml", FeedServer.Rss("C", "C1", "C2"));
+		string asked = null;
+
+		WithOptions(dialog =>
+		{
+			ListView list = Ui.Get<ListView>(dialog, "listView1");
+			Assert.Equal("OK", list.Items[0].SubItems[2].Text);
+			Ui.OnDialog("NewFeedDialog", add =>
+			{
+				Ui.Get<TextBox>(add, "textTitle").Text = "C";
+				Ui.Get<TextBox>(add, "textURL").Text = _server.Url("C.xml");
+				Ui.Click(add, "OK");
+			});
+			Ui.Get<MenuItem>(dialog, "add").PerformClick();
+			list.FocusedItem = list.Items.Cast<ListViewItem>().First(i => i.Text == "A");
+			Func<string> box = Ui.AnswerBox("Yes");
+			Ui.Get<MenuItem>(dialog, "remove").PerformClick();
+			asked = box();
+			list.Items.Cast<ListViewItem>().First(i => i.Text == "B").Checked = false;
+		});
+
+		Assert.Contains("remove feed: A", asked);
+		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "C1", "C2" }));
+		string saved = File.ReadAllText(_folder.File("rssnewsticker.xml"));
+		Assert.DoesNotContain("<title>A</title>", saved);
+		Assert.Contains("<title>B</title>", saved);
+		Assert.Contains("<enabled>false</enabled>", saved);
+		Assert.Contains("<link>" + _server.Url("C.xml") + "</link>", saved);
+	}
+
+	[Fact]
+	public void Opml_ImportTakesOutlinesWithTitleAndXmlUrl_ExportWritesTheList()
+	{
+		Start("A");
+		_server.Put("C.xml", FeedServer.Rss("C", "C1"));
+		string import = Path.Combine(_folder.Root, "in.opml"), export = Path.Combine(_folder.Root, "out.opml");
+		File.WriteAllText(import, "<opml><body><outline text='group'>" +
+			"<outline title='C' xmlUrl='" + _server.Url("C.xml") + "'/><outline title='No url'/>" +
+			"<outline xmlUrl='" + _server.Url("A.xml") + "'/></outline></body></opml>");
+
+		WithOptions(dialog =>
+		{
+			Ui.Get<TabControl>(dialog, "tabControl1").SelectedIndex = 1;
+			Ui.ChooseFile(import);
+			Ui.Get<Button>(dialog, "button4").PerformClick();
+			Ui.ChooseFile(export);
+			Ui.Get<Button>(dialog, "sa").PerformClick();
+		});
+
+		Assert.Equal(new object[] { "C" }, _ticker.FeedList.Keys.Cast<object>().ToArray());
+		Assert.Contains("<outline title='C' xmlUrl='" + _server.Url("C.xml") + "' />", File.ReadAllText(export));
+		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "C1" }));
+	}
+
+	[Fact]
+	public void ConnectionTab_ManualProxy_CarriesTheDownload()
+	{
+		// .invalid never resolves: only the proxy can fetch it (and loopback is never proxied).
+		_folder.Feeds("P", "http://ticker.invalid/P.xml");
+		_ticker = new CNewsTicker(CNewsTicker.LoadPreferences());
+		_ticker.Show();
+		Ui.WaitFor(() => _ticker.FeedList != null);
+		_server.Put("P.xml", FeedServer.Rss("P", "Proxied"));
+
+		WithOptions(dialog =>
+		{
+			Ui.Get<RadioButton>(dialog, "manualproxy").Checked = true;
+			Ui.Get<TextBox>(dialog, "proxyIP").Text = "127.0.0.1";
+			Ui.Get<TextBox>(dialog, "port").Text = _server.Port.ToString();
+		});
+
+		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "Proxied" }));
+		Assert.Contains("GET http://ticker.invalid/P.xml HTTP/1.1", _server.Requests);
+	}
+}

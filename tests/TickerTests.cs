@@ -1,0 +1,149 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using RSSNewsTicker;
+using Xunit;
+
+// The ticker window as the program starts it: docked, downloading, drawing and answering the user.
+public class TickerTests : IDisposable
+{
+	readonly UserFolder _folder = new UserFolder();
+	readonly FeedServer _server = new FeedServer();
+	CNewsTicker _ticker;
+
+	public void Dispose()
+	{
+		if (_ticker != null)
+		{
+			_ticker.StopTicker();
+			_ticker.UnregisterAppBar();
+			_ticker.Dispose();
+		}
+		_server.Dispose();
+		_folder.Dispose();
+	}
+
+	CNewsTicker Start(preferences prefs, int items)
+	{
+		_ticker = new CNewsTicker(prefs);
+		_ticker.Show();
+		Ui.WaitFor(() => _ticker.FeedList != null && _ticker._iDisplayedItemCount == items);
+		return _ticker;
+	}
+
+	CNewsTicker StartWithTwoFeeds()
+	{
+		_server.Put("a.xml", FeedServer.Rss("A", "One", "Two"));
+		_server.Put("b.xml", FeedServer.Rss("B", "Three"));
+		_folder.Feeds("A", _server.Url("a.xml"), "B", _server.Url("b.xml"));
+		return Start(CNewsTicker.LoadPreferences(), 3);
+	}
+
+	static string[] Shown(CNewsTicker ticker)
+	{
+		return ticker.FeedList.Values.Cast<rssFeed>().SelectMany(f => f._itemsTable.Values.Cast<CRSSDataItem>())
+			.Select(i => i._title).ToArray();
+	}
+
+	[Fact]
+	public void Start_DocksAtTheTopAndScrollsTheHeadlinesOfTheFeedList()
+	{
+		CNewsTicker ticker = StartWithTwoFeeds();
+
+		Assert.Equal(new[] { "One", "Two", "Three" }, Shown(ticker));
+		int twoLines = (int)Math.Ceiling((double)new Font("DejaVu Sans", 10).Height) * 2 + 2;
+		Assert.Equal(new Rectangle(0, 0, Screen.PrimaryScreen.Bounds.Width, twoLines), ticker.Bounds);
+		int offset = ticker.m_nOffset;
+		Ui.WaitFor(() => ticker.m_nOffset < offset);
+	}
+
+	[Fact]
+	public void PointerOverPauses_LeavingResumes_StopAndStartFromTheMenu()
+	{
+		CNewsTicker ticker = StartWithTwoFeeds();
+		System.Timers.Timer timer = Ui.Get<System.Timers.Timer>(ticker, "m_tmTicker");
+
+		Ui.Call(ticker, "TickerMouseEnter", ticker, EventArgs.Empty);
+		Assert.False(timer.Enabled);
+		Ui.Call(ticker, "TickerMouseLeave", ticker, EventArgs.Empty);
+		Assert.True(timer.Enabled);
+
+		Ui.Call(ticker, "contextMenu5_Click", ticker, EventArgs.Empty);
+		Ui.Call(ticker, "TickerMouseLeave", ticker, EventArgs.Empty);
+		Assert.False(timer.Enabled);
+		Ui.Call(ticker, "contextMenu4_Click", ticker, EventArgs.Empty);
+		Assert.True(timer.Enabled);
+	}
+
+	[Fact]
+	public void LeftClickLaunchesTheHeadlineUnderThePointer_AcrossTheWrapRound_HttpOnly()
+	{
+		_server.Put("a.xml", "<rss><channel><title>A</title>" +
+			"<item><title>Web</title><link>http://127.0.0.1/web</link></item>" +
+			"<item><title>Mail</title><link>mailto:news@example.invalid</link></item></channel></rss>");
+		_folder.Feeds("A", _server.Url("a.xml"));
+		preferences prefs = new preferences();
+		prefs.excludeTitle = true;
+		CNewsTicker ticker = Start(prefs, 2);
+		ticker.StopTicker();
+		CRSSDataItem mail = (CRSSDataItem)ticker.FeedList.Values.Cast<rssFeed>().First()._itemsTable[1];
+		Func<string> box = Ui.AnswerBox("OK");
+
+		Ui.Call(ticker, "TickerMouseDown", ticker, new MouseEventArgs(MouseButtons.Left, 1, mail._leftExtent + 2, 5, 0));
+		Assert.Null(box());	//refused, not handed on
+
+		// Scrolled so that the strip's end is under x = 10: x = 20 is past the wrap, on "Web".
+		Ui.Set(ticker, "_nAbsOffset", -(ticker.m_nTickerWidth - 10));
+		Ui.Call(ticker, "TickerMouseDown", ticker, new MouseEventArgs(MouseButtons.Left, 1, 20, 5, 0));
+		Assert.NotNull(box());	//handed to the browser: Mono has no URL handler, so its error box
+	}
+
+	[Fact]
+	public void RefreshNow_ShowsTheChangedFeed_AndAFeedWhoseServerIsDownShowsItsError()
+	{
+		CNewsTicker ticker = StartWithTwoFeeds();
+		_server.Put("a.xml", FeedServer.Rss("A", "Changed"));
+		rssFeed down = new rssFeed { title = "Down", link = "http://127.0.0.1:1/down.xml" };
+		ticker.FeedList.Add(down.title, down);
+
+		Ui.Call(ticker, "contextMenu6_Click", ticker, EventArgs.Empty);
+		Ui.WaitFor(() => ticker._iDisplayedItemCount == 2);
+
+		Assert.Equal(new[] { "Changed", "Three" }, Shown(ticker));
+		Assert.NotEqual("OK", down.statusMessage);
+		Assert.False(string.IsNullOrEmpty(down.statusMessage));
+	}
+
+	[Fact]
+	public void About_ShowsTheProgramsNameAndVersion()
+	{
+		CNewsTicker ticker = StartWithTwoFeeds();
+		string text = null;
+		Ui.OnDialog("About", about => { text = Ui.Find<Label>(about, l => true).Text; Ui.Click(about, "OK"); });
+
+		Ui.Call(ticker, "contextMenu1_Click", ticker, EventArgs.Empty);
+
+		Assert.Contains("RSSNewsTicker", text);
+		Assert.Contains("0.9.6.0", text);
+	}
+
+	[Fact]
+	public void Exit_AskedYes_UnregistersSavesThePreferences_AndTheNextStartRestoresThem()
+	{
+		CNewsTicker ticker = StartWithTwoFeeds();
+		ticker._preferences.descriptionLength = 77;
+		ticker._preferences.dockStyle = 3;
+		Func<string> box = Ui.AnswerBox("Yes");
+
+		Ui.Call(ticker, "contextMenu3_Click", ticker, EventArgs.Empty);
+
+		Assert.Contains("exit", box());
+		Assert.False(Ui.Get<bool>(ticker, "_isAppBarRegistered"));
+		preferences saved = CNewsTicker.LoadPreferences();
+		Assert.Equal(77, saved.descriptionLength);
+		Assert.Equal(3, saved.dockStyle);
+		Assert.Equal("DejaVu Sans", saved.font_name);
+	}
+}
