@@ -269,11 +269,10 @@ public partial class CTickerControl : CAppBar
 		int twoTickers = s.Width + m_nTickerWidth;
 		Bitmap bm = new Bitmap(twoTickers, System.Math.Max(s.Height, 1), g);
 		Graphics g2 = Graphics.FromImage(bm);
+		g2.FillRectangle(bgBrush, 0, 0, twoTickers, s.Height);
 		Image background = null;
 		if (_preferences.use_background_image && System.IO.File.Exists(_preferences.background_image))
 			background = Image.FromFile(_preferences.background_image);
-		else
-			g2.FillRectangle(bgBrush, 0, 0, twoTickers, s.Height);
 
 		for (int iCopy = 0; iCopy * m_nTickerWidth < twoTickers; iCopy++)
 		{
