@@ -183,6 +183,49 @@ class FeedServer : IDisposable
 	}
 }
 
+// A ticker started the way the program starts it, with a user folder and a feed server of its own.
+public abstract class StartedTicker : IDisposable
+{
+	internal readonly UserFolder _folder = new UserFolder();
+	internal readonly FeedServer _server = new FeedServer();
+	internal CNewsTicker _ticker;
+
+	public void Dispose()
+	{
+		if (_ticker != null)
+		{
+			_ticker.StopTicker();
+			_ticker.UnregisterAppBar();
+			_ticker.Dispose();
+		}
+		_server.Dispose();
+		_folder.Dispose();
+	}
+
+	// Serves a feed of one item for each title, lists them all and starts the ticker.
+	internal CNewsTicker Start(params string[] titles)
+	{
+		foreach (string title in titles)
+			_server.Put(title + ".xml", FeedServer.Rss(title, title + "1"));
+		_folder.Feeds(titles.SelectMany(t => new[] { t, _server.Url(t + ".xml") }).ToArray());
+		return Start(CNewsTicker.LoadPreferences(), titles.Length);
+	}
+
+	internal CNewsTicker Start(RSSNewsTicker.preferences prefs, int items)
+	{
+		_ticker = new CNewsTicker(prefs);
+		_ticker.Show();
+		Ui.WaitFor(() => _ticker.FeedList != null && _ticker._iDisplayedItemCount == items);
+		return _ticker;
+	}
+
+	internal string[] Shown()
+	{
+		return _ticker.FeedList.Values.Cast<RSSNewsTicker.rssFeed>().SelectMany(f => f._itemsTable.Values.Cast<CRSSDataItem>())
+			.Select(i => i._title).ToArray();
+	}
+}
+
 // A user folder of its own for each test: the program keeps prefs.xml and rssnewsticker.xml there.
 class UserFolder : IDisposable
 {

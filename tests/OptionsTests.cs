@@ -8,31 +8,8 @@ using XmlFeeds;
 using Xunit;
 
 // Options... from the ticker's menu: what the dialog changes is applied on OK.
-public class OptionsTests : IDisposable
+public class OptionsTests : StartedTicker
 {
-	readonly UserFolder _folder = new UserFolder();
-	readonly FeedServer _server = new FeedServer();
-	CNewsTicker _ticker;
-
-	public void Dispose()
-	{
-		_ticker.StopTicker();
-		_ticker.UnregisterAppBar();
-		_ticker.Dispose();
-		_server.Dispose();
-		_folder.Dispose();
-	}
-
-	void Start(params string[] titles)
-	{
-		foreach (string title in titles)
-			_server.Put(title + ".xml", FeedServer.Rss(title, title + "1"));
-		_folder.Feeds(titles.SelectMany(t => new[] { t, _server.Url(t + ".xml") }).ToArray());
-		_ticker = new CNewsTicker(CNewsTicker.LoadPreferences());
-		_ticker.Show();
-		Ui.WaitFor(() => _ticker.FeedList != null && _ticker._iDisplayedItemCount == titles.Length);
-	}
-
 	void WithOptions(Action<OptionsDialog> change)
 	{
 		Ui.OnDialog("OptionsDialog", dialog => { change((OptionsDialog)dialog); Ui.Click(dialog, "OK"); });
@@ -42,12 +19,6 @@ public class OptionsTests : IDisposable
 	static void Validate(OptionsDialog dialog, string handler, Control control)
 	{
 		Ui.Call(dialog, handler, control, new CancelEventArgs());
-	}
-
-	string[] Shown()
-	{
-		return _ticker.FeedList.Values.Cast<rssFeed>().SelectMany(f => f._itemsTable.Values.Cast<CRSSDataItem>())
-			.Select(i => i._title).ToArray();
 	}
 
 	[Fact]
@@ -144,9 +115,7 @@ public class OptionsTests : IDisposable
 	{
 		// .invalid never resolves: only the proxy can fetch it (and loopback is never proxied).
 		_folder.Feeds("P", "http://ticker.invalid/P.xml");
-		_ticker = new CNewsTicker(CNewsTicker.LoadPreferences());
-		_ticker.Show();
-		Ui.WaitFor(() => _ticker.FeedList != null);
+		Start(CNewsTicker.LoadPreferences(), 0);
 		_server.Put("P.xml", FeedServer.Rss("P", "Proxied"));
 
 		WithOptions(dialog =>

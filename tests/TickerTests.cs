@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -7,54 +6,16 @@ using RSSNewsTicker;
 using Xunit;
 
 // The ticker window as the program starts it: docked, downloading, drawing and answering the user.
-public class TickerTests : IDisposable
+public class TickerTests : StartedTicker
 {
-	readonly UserFolder _folder = new UserFolder();
-	readonly FeedServer _server = new FeedServer();
-	CNewsTicker _ticker;
-
-	public void Dispose()
-	{
-		if (_ticker != null)
-		{
-			_ticker.StopTicker();
-			_ticker.UnregisterAppBar();
-			_ticker.Dispose();
-		}
-		_server.Dispose();
-		_folder.Dispose();
-	}
-
-	CNewsTicker Start(preferences prefs, int items)
-	{
-		_ticker = new CNewsTicker(prefs);
-		_ticker.Show();
-		Ui.WaitFor(() => _ticker.FeedList != null && _ticker._iDisplayedItemCount == items);
-		return _ticker;
-	}
-
-	CNewsTicker StartWithTwoFeeds()
-	{
-		_server.Put("a.xml", FeedServer.Rss("A", "One", "Two"));
-		_server.Put("b.xml", FeedServer.Rss("B", "Three"));
-		_folder.Feeds("A", _server.Url("a.xml"), "B", _server.Url("b.xml"));
-		return Start(CNewsTicker.LoadPreferences(), 3);
-	}
-
-	static string[] Shown(CNewsTicker ticker)
-	{
-		return ticker.FeedList.Values.Cast<rssFeed>().SelectMany(f => f._itemsTable.Values.Cast<CRSSDataItem>())
-			.Select(i => i._title).ToArray();
-	}
-
 	[Fact]
 	public void Start_DocksAtTheTopAndScrollsTheHeadlinesOfTheFeedList()
 	{
-		CNewsTicker ticker = StartWithTwoFeeds();
+		CNewsTicker ticker = Start("A", "B");
 
-		Assert.Equal(new[] { "One", "Two", "Three" }, Shown(ticker));
+		Assert.Equal(new[] { "A1", "B1" }, Shown());
 		int twoLines = (int)Math.Ceiling((double)new Font("DejaVu Sans", 10).Height) * 2 + 2;
-		Assert.Equal(new Rectangle(0, 0, Screen.PrimaryScreen.Bounds.Width, twoLines), ticker.Bounds);
+		Ui.WaitFor(() => ticker.Bounds == new Rectangle(0, 0, Screen.PrimaryScreen.Bounds.Width, twoLines));
 		int offset = ticker.m_nOffset;
 		Ui.WaitFor(() => ticker.m_nOffset < offset);
 	}
@@ -62,7 +23,7 @@ public class TickerTests : IDisposable
 	[Fact]
 	public void PointerOverPauses_LeavingResumes_StopAndStartFromTheMenu()
 	{
-		CNewsTicker ticker = StartWithTwoFeeds();
+		CNewsTicker ticker = Start("A", "B");
 		System.Timers.Timer timer = Ui.Get<System.Timers.Timer>(ticker, "m_tmTicker");
 
 		Ui.Call(ticker, "TickerMouseEnter", ticker, EventArgs.Empty);
@@ -103,15 +64,14 @@ public class TickerTests : IDisposable
 	[Fact]
 	public void RefreshNow_ShowsTheChangedFeed_AndAFeedWhoseServerIsDownShowsItsError()
 	{
-		CNewsTicker ticker = StartWithTwoFeeds();
-		_server.Put("a.xml", FeedServer.Rss("A", "Changed"));
+		CNewsTicker ticker = Start("A", "B");
+		_server.Put("A.xml", FeedServer.Rss("A", "Changed"));
 		rssFeed down = new rssFeed { title = "Down", link = "http://127.0.0.1:1/down.xml" };
 		ticker.FeedList.Add(down.title, down);
 
 		Ui.Call(ticker, "contextMenu6_Click", ticker, EventArgs.Empty);
-		Ui.WaitFor(() => ticker._iDisplayedItemCount == 2);
+		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "Changed", "B1" }));
 
-		Assert.Equal(new[] { "Changed", "Three" }, Shown(ticker));
 		Assert.NotEqual("OK", down.statusMessage);
 		Assert.False(string.IsNullOrEmpty(down.statusMessage));
 	}
@@ -119,7 +79,7 @@ public class TickerTests : IDisposable
 	[Fact]
 	public void About_ShowsTheProgramsNameAndVersion()
 	{
-		CNewsTicker ticker = StartWithTwoFeeds();
+		CNewsTicker ticker = Start("A", "B");
 		string text = null;
 		Ui.OnDialog("About", about => { text = Ui.Find<Label>(about, l => true).Text; Ui.Click(about, "OK"); });
 
@@ -132,7 +92,7 @@ public class TickerTests : IDisposable
 	[Fact]
 	public void Exit_AskedYes_UnregistersSavesThePreferences_AndTheNextStartRestoresThem()
 	{
-		CNewsTicker ticker = StartWithTwoFeeds();
+		CNewsTicker ticker = Start("A", "B");
 		ticker._preferences.descriptionLength = 77;
 		ticker._preferences.dockStyle = 3;
 		Func<string> box = Ui.AnswerBox("Yes");

@@ -285,7 +285,7 @@ internal partial class CRSSHandler
 	//Just start a thread to populate this._feedstable
 	public void AsyncRefreshfeeds(bool force_download)
 	{
-		// Each call starts a new thread; two quick calls run two refreshes at the same time.
+		// Each call starts a new thread; two quick calls start two refreshes, which take turns on _mutex.
 		Thread t = new Thread(new ThreadStart(RefreshFeeds));
 		t.Start(); //quick for download
 	}
