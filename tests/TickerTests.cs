@@ -52,12 +52,14 @@ public class TickerTests : StartedTicker
 		CRSSDataItem mail = (CRSSDataItem)ticker.FeedList.Values.Cast<rssFeed>().First()._itemsTable[1];
 		Func<string> box = Ui.AnswerBox("OK");
 
-		Ui.Call(ticker, "TickerMouseDown", ticker, new MouseEventArgs(MouseButtons.Left, 1, mail._leftExtent + 2, 5, 0));
+		MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, mail._leftExtent + 2, 5, 0);
+
+		Ui.Call(ticker, "TickerMouseDown", ticker, click);
 		Assert.Null(box());	//refused, not handed on
 
-		// Scrolled so that the strip's end is under x = 10: x = 20 is past the wrap, on "Web".
-		Ui.Set(ticker, "_nAbsOffset", -(ticker.m_nTickerWidth - 10));
-		Ui.Call(ticker, "TickerMouseDown", ticker, new MouseEventArgs(MouseButtons.Left, 1, 20, 5, 0));
+		// Scrolled so that the strip's end is under "Mail"'s start: the same point is past the wrap, on "Web".
+		Ui.Set(ticker, "_nAbsOffset", -(ticker.m_nTickerWidth - mail._leftExtent));
+		Ui.Call(ticker, "TickerMouseDown", ticker, click);
 		Assert.NotNull(box());	//handed to the browser: Mono has no URL handler, so its error box
 	}
 
