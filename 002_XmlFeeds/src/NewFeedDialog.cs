@@ -55,6 +55,7 @@ namespace XmlFeeds
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "New Feed";
 			this.ResumeLayout(false);
 		}
