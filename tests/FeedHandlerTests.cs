@@ -3,33 +3,28 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Xml.Serialization;
 using RSSNewsTicker;
 using Xunit;
 
 // The feed handler: loading the list, downloading and parsing, refreshing, and the proxy.
 public class FeedHandlerTests : IDisposable
 {
+	readonly UserFolder _folder = new UserFolder();
 	readonly FeedServer _server = new FeedServer();
 	readonly preferences _prefs = new preferences();
-	readonly string _list = Path.GetTempFileName();
 	bool _refreshed;
 
 	public void Dispose()
 	{
 		_server.Dispose();
-		File.Delete(_list);
+		_folder.Dispose();
 	}
 
 	CRSSHandler Load(params string[] titleAndFile)
 	{
-		feeds list = new feeds();
-		for (int i = 0; i < titleAndFile.Length; i += 2)
-			list.feed.Add(new rssFeed { title = titleAndFile[i], link = _server.Url(titleAndFile[i + 1]) });
-		using (FileStream file = File.Create(_list))
-			new XmlSerializer(typeof(feeds)).Serialize(file, list);
+		_folder.Feeds(titleAndFile.Select((x, i) => i % 2 == 0 ? x : _server.Url(x)).ToArray());
 		CRSSHandler handler = new CRSSHandler(h => _refreshed = true, 10, _prefs);
-		handler.LoadFeedlist(_list, null);
+		handler.LoadFeedlist(_folder.File("rssnewsticker.xml"), null);
 		return handler;
 	}
 

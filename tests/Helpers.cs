@@ -17,29 +17,25 @@ static class Ui
 {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
-	public static T Get<T>(object o, string name)
+	static FieldInfo Field(object o, string name)
 	{
 		for (Type t = o.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(name, All);
 			if (f != null)
-				return (T)f.GetValue(o);
+				return f;
 		}
 		throw new MissingFieldException(name);
 	}
 
+	public static T Get<T>(object o, string name)
+	{
+		return (T)Field(o, name).GetValue(o);
+	}
+
 	public static void Set(object o, string name, object value)
 	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, All);
-			if (f != null)
-			{
-				f.SetValue(o, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(name);
+		Field(o, name).SetValue(o, value);
 	}
 
 	public static object Call(object o, string name, params object[] args)

@@ -253,7 +253,6 @@ public partial class CTickerControl : CAppBar
 				foreach (CRSSDataItem item in new ArrayList(feed._itemsTable.Values))
 				{
 					String text = item.String;
-					item._titleLength = (int)g.MeasureString(item._title, font).Width;
 					item._loc1 = new Point(x, 0);
 					item._leftExtent = x;
 					item._rightExtent = x + (int)g.MeasureString(text, font).Width;
