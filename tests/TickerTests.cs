@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using RSSNewsTicker;
@@ -64,31 +65,47 @@ public class TickerTests : StartedTicker
 	}
 
 	[Fact]
-	public void RefreshNow_ShowsTheChangedFeed_AndAFeedWhoseServerIsDownShowsItsError()
+	public void RefreshNow_EachTimeShowsTheChangedFeedAndItsNewImage_AndAFeedWhoseServerIsDownShowsItsError()
 	{
 		CNewsTicker ticker = Start("A", "B");
-		_server.Put("A.xml", FeedServer.Rss("A", "Changed"));
+		MemoryStream png = new MemoryStream();
+		new Bitmap(3, 2).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+		_server.Files["logo.png"] = png.ToArray();
 		rssFeed down = new rssFeed { title = "Down", link = "http://127.0.0.1:1/down.xml" };
 		ticker.FeedList.Add(down.title, down);
+		rssFeed a = (rssFeed)ticker.FeedList["A"];
 
-		Ui.Call(ticker, "contextMenu6_Click", ticker, EventArgs.Empty);
-		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "Changed", "B1" }));
+		// Each image download must let its connection go, or the third refresh waits for one.
+		for (int i = 1; i <= 3; i++)
+		{
+			Image before = a._image;
+			_server.Put("A.xml", "<rss><channel><title>A</title><image><url>" + _server.Url("logo.png") + "</url></image>" +
+				"<item><title>Changed" + i + "</title></item></channel></rss>");
+			Ui.Call(ticker, "contextMenu6_Click", ticker, EventArgs.Empty);
+			Ui.WaitFor(() => Shown().SequenceEqual(new[] { "Changed" + i, "B1" }) && a._image != before);
+			Assert.Equal(i, _server.Count("logo.png"));
+			if (before != null)
+				Assert.Throws<ArgumentException>(() => before.Width);	//the replaced image is disposed
+		}
 
 		Assert.NotEqual("OK", down.statusMessage);
 		Assert.False(string.IsNullOrEmpty(down.statusMessage));
 	}
 
 	[Fact]
-	public void About_ShowsTheProgramsNameAndVersion()
+	public void About_ShowsTheProgramsNameAndVersion_OnTheScreenClearOfTheStrip()
 	{
 		CNewsTicker ticker = Start("A", "B");
 		string text = null;
-		Ui.OnDialog("About", about => { text = Ui.Find<Label>(about, l => true).Text; Ui.Click(about, "OK"); });
+		Rectangle bounds = Rectangle.Empty;
+		Ui.OnDialog("About", about => { text = Ui.Find<Label>(about, l => true).Text; bounds = about.Bounds; Ui.Click(about, "OK"); });
 
 		Ui.Call(ticker, "contextMenu1_Click", ticker, EventArgs.Empty);
 
 		Assert.Contains("RSSNewsTicker", text);
 		Assert.Contains("0.9.6.0", text);
+		Assert.True(Screen.PrimaryScreen.Bounds.Contains(bounds), bounds.ToString());
+		Assert.False(bounds.IntersectsWith(ticker.Bounds), bounds.ToString());
 	}
 
 	[Fact]

@@ -132,7 +132,14 @@ internal partial class CRSSHandler
 		feed._itemsTable = itemsTable;
 
 		XmlNode imageUrl = xmlFeed.SelectSingleNode("//*[local-name()='image']/*[local-name()='url']");
-		feed._image = (imageUrl != null) ? CreateImageForFeed(imageUrl.InnerText.Trim()) : null;
+		Image image = (imageUrl != null) ? CreateImageForFeed(imageUrl.InnerText.Trim()) : null;
+		// The replaced image is disposed while the strip cannot be drawing it.
+		lock (feed)
+		{
+			if (feed._image != null)
+				feed._image.Dispose();
+			feed._image = image;
+		}
 
 		feed.lastretrieved = DateTime.Now;
 		feed.statusMessage = "OK";
@@ -217,13 +224,20 @@ internal partial class CRSSHandler
 		request.Timeout = 60*1000;
 		SetupProxy(_preferences, request); //added for firewall support
 
-		System.Net.HttpWebResponse response = 
-			request.GetResponse() as System.Net.HttpWebResponse;
-
-		// Any status but OK gives null; the caller owns the returned image and must dispose it.
-		if ( response.StatusCode == System.Net.HttpStatusCode.OK )
-			// remember to dispose of your bitmaps after we're through
-			return Image.FromStream(response.GetResponseStream());
+		using (System.Net.HttpWebResponse response = 
+			request.GetResponse() as System.Net.HttpWebResponse)
+		{
+			// Any status but OK gives null; the caller owns the returned image and must dispose it.
+			if ( response.StatusCode == System.Net.HttpStatusCode.OK )
+			{
+				// The image is made from a copy of the body, so the response and its connection
+				// are let go here.
+				MemoryStream body = new MemoryStream();
+				response.GetResponseStream().CopyTo(body);
+				// remember to dispose of your bitmaps after we're through
+				return Image.FromStream(body);
+			}
+		}
 
 		return null; 
 	}

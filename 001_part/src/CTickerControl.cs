@@ -240,6 +240,7 @@ public partial class CTickerControl : CAppBar
 					texts.Add(new DictionaryEntry(x, feed.title));
 					x += (int)g.MeasureString(feed.title, font).Width + ItemMargin;
 				}
+				lock (feed)	//a refresh disposes the image it replaces
 				if (feed._image != null)
 				{
 					BmpTickerItem bmpItem = new BmpTickerItem();

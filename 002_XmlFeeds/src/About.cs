@@ -37,7 +37,7 @@ namespace XmlFeeds
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;	//the ticker is a strip at the screen's edge
 			this.Text = "About";
 			this.ResumeLayout(false);
 		}
