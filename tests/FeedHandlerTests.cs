@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Net;
 using RSSNewsTicker;
@@ -36,9 +35,7 @@ public class FeedHandlerTests : IDisposable
 	[Fact]
 	public void Rss2AndRss1_ItemsInFeedOrderWithTheirElements_AndTheChannelImage()
 	{
-		MemoryStream png = new MemoryStream();
-		new Bitmap(3, 2).Save(png, System.Drawing.Imaging.ImageFormat.Png);
-		_server.Files["logo.png"] = png.ToArray();
+		_server.PutImage("logo.png");
 		_server.Put("two.xml", "<rss version='2.0'><channel><title>Two</title><image><url>" + _server.Url("logo.png") + "</url></image>" +
 			"<item><title>First</title><link>http://127.0.0.1/1</link><description>D1</description>" +
 			"<pubDate>Mon, 14 Dec 2026 08:00:00 GMT</pubDate><category>Local</category><author>ann</author></item>" +

@@ -140,6 +140,14 @@ class FeedServer : IDisposable
 
 	public void Put(string name, string text) { lock (Files) Files[name] = Encoding.UTF8.GetBytes(text); }
 
+	// Serves a 3 x 2 PNG under the name, as a feed's channel image.
+	public void PutImage(string name)
+	{
+		MemoryStream png = new MemoryStream();
+		new System.Drawing.Bitmap(3, 2).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+		lock (Files) Files[name] = png.ToArray();
+	}
+
 	public int Count(string name) { lock (Requests) return Requests.Count(r => r.Contains("/" + name + " ")); }
 
 	void Serve()

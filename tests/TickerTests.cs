@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using RSSNewsTicker;
@@ -68,9 +67,7 @@ public class TickerTests : StartedTicker
 	public void RefreshNow_EachTimeShowsTheChangedFeedAndItsNewImage_AndAFeedWhoseServerIsDownShowsItsError()
 	{
 		CNewsTicker ticker = Start("A", "B");
-		MemoryStream png = new MemoryStream();
-		new Bitmap(3, 2).Save(png, System.Drawing.Imaging.ImageFormat.Png);
-		_server.Files["logo.png"] = png.ToArray();
+		_server.PutImage("logo.png");
 		rssFeed down = new rssFeed { title = "Down", link = "http://127.0.0.1:1/down.xml" };
 		ticker.FeedList.Add(down.title, down);
 		rssFeed a = (rssFeed)ticker.FeedList["A"];
