@@ -64,6 +64,14 @@ public class DrawingTests : IDisposable
 	}
 
 	[Fact]
+	public void TextStrip_EmptyText_DrawsTheBackgroundOnly()
+	{
+		Bitmap strip = (Bitmap)Ui.Call(_ticker, "CreateBitmap", "");
+
+		Assert.Equal(Color.White.ToArgb(), strip.GetPixel(5, 17).ToArgb());
+	}
+
+	[Fact]
 	public void Strip_TitleImageAndItemsOfEnabledFeeds_InTheColours_RepeatedWithoutASeam()
 	{
 		_prefs.background_color = new color { b = 255 };

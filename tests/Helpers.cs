@@ -63,8 +63,8 @@ static class Ui
 	}
 
 	// Runs the action on the next shown form whose type name is typeName (a message box is
-	// "MessageBoxForm"), from a timer of this thread's message loop.
-	public static void OnDialog(string typeName, Action<Form> action)
+	// "MessageBoxForm"), from a timer of this thread's message loop; disposing the timer stops waiting.
+	public static IDisposable OnDialog(string typeName, Action<Form> action)
 	{
 		System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 		timer.Interval = 50;
@@ -77,6 +77,7 @@ static class Ui
 			action(form);
 		};
 		timer.Start();
+		return timer;
 	}
 
 	public static T Find<T>(Control parent, Func<T, bool> match) where T : Control

@@ -48,6 +48,19 @@ public class OptionsDialogTests : IDisposable
 	}
 
 	[Fact]
+	public void DownloadInterval_OtherThanWholeMinutesAboveZero_GivesTheStoredInterval()
+	{
+		TextBox box = Ui.Get<TextBox>(_dialog, "rssInterval");
+		foreach (string wrong in new[] { "ten", "0" })
+		{
+			box.Text = wrong;
+			Assert.Equal(10, _dialog.RSSDownloadInterval);
+		}
+		box.Text = "25";
+		Assert.Equal(25, _dialog.RSSDownloadInterval);
+	}
+
+	[Fact]
 	public void Location_TopOrBottom_LeftAndRightSnapBackToTop()
 	{
 		ComboBox box = Ui.Get<ComboBox>(_dialog, "appbarLocation");

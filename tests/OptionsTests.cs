@@ -87,27 +87,30 @@ public class OptionsTests : StartedTicker
 	}
 
 	[Fact]
-	public void Opml_ImportTakesOutlinesWithTitleAndXmlUrl_ExportWritesTheList()
+	public void Opml_ImportTakesOutlinesWithTitleAndXmlUrl_ARepeatedTitleOnce_ExportWritesTheList()
 	{
 		Start("A");
 		_server.Put("C.xml", FeedServer.Rss("C", "C1"));
+		_server.Put("D.xml", FeedServer.Rss("D", "D1"));
 		string import = Path.Combine(_folder.Root, "in.opml"), export = Path.Combine(_folder.Root, "out.opml");
 		File.WriteAllText(import, "<opml><body><outline text='group'>" +
 			"<outline title='C' xmlUrl='" + _server.Url("C.xml") + "'/><outline title='No url'/>" +
-			"<outline xmlUrl='" + _server.Url("A.xml") + "'/></outline></body></opml>");
+			"<outline xmlUrl='" + _server.Url("A.xml") + "'/></outline><outline title='C' xmlUrl='" + _server.Url("C.xml") + "'/>" +
+			"<outline title='D' xmlUrl='" + _server.Url("D.xml") + "'/></body></opml>");
 
 		WithOptions(dialog =>
 		{
 			Ui.Get<TabControl>(dialog, "tabControl1").SelectedIndex = 1;
 			Ui.ChooseFile(import);
-			Ui.Get<Button>(dialog, "button4").PerformClick();
+			using (Ui.OnDialog("MessageBoxForm", box => Ui.Click(box, "OK")))	//an import error's
+				Ui.Get<Button>(dialog, "button4").PerformClick();
 			Ui.ChooseFile(export);
 			Ui.Get<Button>(dialog, "sa").PerformClick();
 		});
 
-		Assert.Equal(new object[] { "C" }, _ticker.FeedList.Keys.Cast<object>().ToArray());
+		Assert.Equal(new object[] { "C", "D" }, _ticker.FeedList.Keys.Cast<object>().ToArray());
 		Assert.Contains("<outline title='C' xmlUrl='" + _server.Url("C.xml") + "' />", File.ReadAllText(export));
-		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "C1" }));
+		Ui.WaitFor(() => Shown().SequenceEqual(new[] { "C1", "D1" }));
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using RSSNewsTicker;
 using Xunit;
@@ -18,6 +19,28 @@ public class TickerTests : StartedTicker
 		Ui.WaitFor(() => ticker.Bounds == new Rectangle(0, 0, Screen.PrimaryScreen.Bounds.Width, twoLines));
 		int offset = ticker.m_nOffset;
 		Ui.WaitFor(() => ticker.m_nOffset < offset);
+	}
+
+	[Fact]
+	public void LoadingAndRefreshing_OnTheirOwnThreads_ChangeTheWindowOnlyOnItsThread()
+	{
+		CNewsTicker ticker = Start("A", "B");
+		CRSSHandler handler = Ui.Get<CRSSHandler>(ticker, "_pHandler");
+		ticker.StopTicker();
+		Func<ThreadStart, Exception> offThread = work =>
+		{
+			Exception error = null;
+			Thread thread = new Thread(() => { try { work(); } catch (Exception e) { error = e; } });
+			Control.CheckForIllegalCrossThreadCalls = true;
+			thread.Start();
+			thread.Join();
+			Control.CheckForIllegalCrossThreadCalls = false;
+			return error;
+		};
+
+		Assert.Null(offThread(ticker.RunTicker));	//as the Load handler starts it
+		Assert.Null(offThread(() => ticker.UpdatedFeedsCallback(handler)));	//as a refresh ends
+		Ui.WaitFor(() => Ui.Get<System.Timers.Timer>(ticker, "m_tmTicker").Enabled);
 	}
 
 	[Fact]

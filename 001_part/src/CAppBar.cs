@@ -87,8 +87,8 @@ public partial class CAppBar:Form
 			case ABN_POSCHANGED:
 				SizeAppBar();
 				break;
-			// A full-screen window is opening, so drop out of topmost and go behind it; nothing
-			// here restores TopMost when the flag comes back as zero.
+			// A full-screen window is opening, so drop out of topmost and go behind it; TopMost
+			// comes back when the flag comes back as zero.
 			case ABN_FULLSCREENAPP:
 				if ( pMsg.LParam.ToInt32() != 0 )
 				{ 
@@ -96,6 +96,8 @@ public partial class CAppBar:Form
 					
 					SendToBack();
 				}
+				else  // the full-screen window has closed
+					TopMost = true;
 				break;
 			// Hidden while the shell arranges windows and shown again when LParam comes back as
 			// zero.

@@ -57,23 +57,34 @@ internal partial class CNewsTicker : CTickerControl
 		String xmlFeed = sb.ToString();
 		                                      
 		// The feed file lives in the per-user data folder; RunTicker runs on its own thread
-		// started from the Load handler.
+		// started from the Load handler, and changes the window on the window's own thread.
 		_pHandler.LoadFeedlist(xmlFeed, new System.Xml.Schema.ValidationEventHandler(this.ValidationCallbackOne));
 
-		StopTicker();
+		if (!IsDisposed)
+			BeginInvoke((MethodInvoker)delegate
+			{
+				StopTicker();
 
-		StartUsingItemList = true;
+				StartUsingItemList = true;
 
-		// The ticker shares the handler's table directly, so later refreshes change what it shows.
-		this.FeedList = _pHandler._feedsTable;
+				// The ticker shares the handler's table directly, so later refreshes change what it shows.
+				this.FeedList = _pHandler._feedsTable;
 
-		if (_bShouldRunTicker)
-			StartTicker (_preferences, true);
+				if (_bShouldRunTicker)
+					StartTicker (_preferences, true);
+			});
 	}
 
 	//Calls this after feeds are refreshed/updated
 	public bool UpdatedFeedsCallback (CRSSHandler pHandler)
 	{
+		// Refreshes end on other threads: the window is changed on its own thread, unless closed.
+		if (InvokeRequired)
+		{
+			if (!IsDisposed)
+				BeginInvoke(new CRSSHandler.UpdatedFeedsCallback(UpdatedFeedsCallback), pHandler);
+			return false;
+		}
 		//refresh our bitmaps
 		StopTicker();
 
@@ -171,7 +182,8 @@ internal partial class CNewsTicker : CTickerControl
 	private void contextMenu1_Click(Object Sender, EventArgs Args)	
 	{
 		// Cleared while the modal dialog is open so mouse leave and feed callbacks do not restart
-		// the ticker.
+		// the ticker; a ticker the user stopped stays stopped afterwards.
+		bool bWasRunning = this._bShouldRunTicker;
 		this._bShouldRunTicker = false;	//skip other status calls
 
 		StopTicker();
@@ -181,7 +193,7 @@ internal partial class CNewsTicker : CTickerControl
 	
 
 		// Restarts without rebuilding the bitmap, since nothing about the layout has changed.
-		this._bShouldRunTicker = true;
+		this._bShouldRunTicker = bWasRunning;
 		if (_bShouldRunTicker)
 			this.StartTicker (_preferences, false);
 	}
@@ -190,6 +202,7 @@ internal partial class CNewsTicker : CTickerControl
 	private void contextMenu2_Click(Object Sender, EventArgs Args)
 	{
 		bool bRefresh = false;	//requires a full refresh
+		bool bWasRunning = this._bShouldRunTicker;	//a ticker the user stopped stays stopped
 
 		StopTicker();
 		this._bShouldRunTicker = false;
@@ -302,9 +315,11 @@ internal partial class CNewsTicker : CTickerControl
 			}
 				
 		}//if IDOK
+		dlg.Dispose();
+		pFont.Dispose();
 		
 		//restart ticker
-		this._bShouldRunTicker = true;
+		this._bShouldRunTicker = bWasRunning;
 		if (_bShouldRunTicker)
 			this.StartTicker (_preferences, bRefresh);
 
@@ -415,7 +430,7 @@ internal partial class CNewsTicker : CTickerControl
 		
 		//run the main ticker engine
 		_runTicker = new Thread(new ThreadStart(RunTicker));
-		// Runs off the UI thread, yet RunTicker sets form state and starts the ticker.
+		// Runs off the UI thread; RunTicker hands the form state and the ticker start back to it.
 		_runTicker.Start();
 	}
 
@@ -424,7 +439,8 @@ internal partial class CNewsTicker : CTickerControl
 	{
 		StopTicker();
 
-		if (_bShouldRunTicker)
+		// The pause holds while the pointer stays over the ticker; leaving resumes it.
+		if (_bShouldRunTicker && !ClientRectangle.Contains(PointToClient(Cursor.Position)))
 			StartTicker (_preferences, false);
 
 	}
@@ -475,10 +491,12 @@ internal partial class CNewsTicker : CTickerControl
 			XmlSerializer xs = new XmlSerializer(typeof(preferences));
 			// Overwrites prefs.xml; only the schema and file-not-found errors are caught, so other
 			// I/O errors propagate to the caller.
-			XmlWriter w = new XmlTextWriter(new FileStream(xmlFile, FileMode.Create),
-				new System.Text.UTF8Encoding());
-			xs.Serialize(w, _preferences);
-			w.Close();
+			using (XmlWriter w = new XmlTextWriter(new FileStream(xmlFile, FileMode.Create),
+				new System.Text.UTF8Encoding()))
+			{
+				xs.Serialize(w, _preferences);
+				w.Close();
+			}
 		}
 		catch(System.Xml.Schema.XmlSchemaException ex)
 		{

@@ -261,20 +261,23 @@ internal partial class CRSSHandler
 				_pfeeds.feed.Add(_feedsTable.GetByIndex(i));
 			}
 			XmlSerializer xs = new XmlSerializer(typeof(feeds));
-			// FileMode.Create truncates an existing file; if serialization throws, the writer is
-			// not closed and a partial file may stay.
-			XmlWriter w = new XmlTextWriter(new FileStream(xmlFeed, FileMode.Create), 
-				new System.Text.UTF8Encoding());
-			xs.Serialize(w, _pfeeds);
-			w.Close();
+			// FileMode.Create truncates an existing file; if serialization throws, the file is
+			// still closed, though a partial file may stay.
+			using (XmlWriter w = new XmlTextWriter(new FileStream(xmlFeed, FileMode.Create), 
+				new System.Text.UTF8Encoding()))
+			{
+				xs.Serialize(w, _pfeeds);
+				w.Close();
+			}
 		}
+		// The user is told that the feed list was not saved.
 		catch(System.Xml.Schema.XmlSchemaException ex)
 		{
-			System.Console.WriteLine(ex.Message);
+			XmlFeeds.MessageBoxHandler.ShowBoxError(ex.Message);
 		}
 		catch (System.IO.FileNotFoundException fe)
 		{
-			System.Console.WriteLine(fe.FileName);
+			XmlFeeds.MessageBoxHandler.ShowBoxError(fe.Message);
 		}
 
 	}

@@ -183,7 +183,7 @@ public partial class CTickerControl : CAppBar
 		SolidBrush strBrush = new SolidBrush(color4);
 
 		SizeF stringSize = g.MeasureString (pTextinTicker, stringFont1);
-		m_nTickerWidth = (int)stringSize.Width;	//Width of the ticker text
+		m_nTickerWidth = System.Math.Max((int)stringSize.Width, 1);	//Width of the ticker text, 1 for none
 
 		Rectangle s2 = base.ClientRectangle;
 		//Number of repeated sources we need to include in tickerbitmap
@@ -207,6 +207,11 @@ public partial class CTickerControl : CAppBar
 			iPass++;
 		}
 		
+		g2.Dispose();
+		g.Dispose();
+		stringFont1.Dispose();
+		bgBrush.Dispose();
+		strBrush.Dispose();
 		return bm;
 	}
 
@@ -286,8 +291,13 @@ public partial class CTickerControl : CAppBar
 		}
 		if (background != null)
 			background.Dispose();
+		foreach (BmpTickerItem bmpItem in images)
+			bmpItem.pbmp.Dispose();
 		g2.Dispose();
 		g.Dispose();
+		font.Dispose();
+		bgBrush.Dispose();
+		strBrush.Dispose();
 		return bm;
 	}
 

@@ -1027,7 +1027,8 @@ namespace XmlFeeds
 						// never shrinks when shorter messages replace longer ones.
 						float currstatusWidth = 0;
 						if(feed.statusMessage != null)
-							currstatusWidth = this.listView1.CreateGraphics().MeasureString(feed.statusMessage, listView1.Font).Width;
+							using(Graphics g = this.listView1.CreateGraphics())
+								currstatusWidth = g.MeasureString(feed.statusMessage, listView1.Font).Width;
 						status.Width = Math.Max(status.Width, (int)currstatusWidth);
 						num_feeds++;
 					}
@@ -1265,9 +1266,10 @@ namespace XmlFeeds
 
 		private void descLengthTextBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-            if ((e.KeyChar < '0') || (e.KeyChar > '9'))
+            // Only digits, and control keys such as Backspace, reach the box.
+            if (((e.KeyChar < '0') || (e.KeyChar > '9')) && !Char.IsControl(e.KeyChar))
             {
-                e.Handled = false;
+                e.Handled = true;
             }
 		}
 
@@ -1331,10 +1333,9 @@ namespace XmlFeeds
                             newFeed.link = xmlUrl.Value;
                             newFeed.enabled = true;// default it to enabled..                      
                             newFeed._itemsTable = new System.Collections.SortedList();
-                            // A repeated title makes Add throw. The catch below then shows the
-                            // message, and feeds added before that point stay in _feeds without
-                            // the view being refreshed.
-                            _feeds.Add(newFeed.title, newFeed);
+                            // A repeated title takes the place of the earlier outline, so the
+                            // whole file is read in.
+                            _feeds[newFeed.title] = newFeed;
                             _feedsChanged = true;
                         }
                     }					
@@ -1431,8 +1432,12 @@ namespace XmlFeeds
 
 		public int RSSDownloadInterval
 		{
-			// Convert.ToInt32 throws FormatException for non-numeric text and returns 0 for null.
-			get {return Convert.ToInt32(rssInterval.Text);}
+			// Text that is not a whole number of minutes above 0 gives back the stored interval.
+			get
+			{
+				int minutes;
+				return (Int32.TryParse(rssInterval.Text, out minutes) && minutes > 0) ? minutes : _preferences.rssdownloadInterval;
+			}
 			set {rssInterval.Text = Convert.ToString(value);}
 		}
 
@@ -1699,9 +1704,10 @@ namespace XmlFeeds
 
 		private void port_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			if ((e.KeyChar < '0') || (e.KeyChar > '9'))
+			// Only digits, and control keys such as Backspace, reach the box.
+			if (((e.KeyChar < '0') || (e.KeyChar > '9')) && !Char.IsControl(e.KeyChar))
 			{
-				e.Handled = false;
+				e.Handled = true;
 			}
 		}
 
