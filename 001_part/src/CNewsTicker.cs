@@ -318,10 +318,13 @@ internal partial class CNewsTicker : CTickerControl
 		dlg.Dispose();
 		pFont.Dispose();
 		
-		//restart ticker
-		this._bShouldRunTicker = bWasRunning;
+		//restart ticker; one the user stopped takes the new layout and stays stopped
+		this._bShouldRunTicker = true;
 		if (_bShouldRunTicker)
 			this.StartTicker (_preferences, bRefresh);
+		this._bShouldRunTicker = bWasRunning;
+		if (!bWasRunning)
+			this.StopTicker();
 
 	}//context menu 2
 
