@@ -102,7 +102,7 @@ public class OptionsTests : StartedTicker
 		{
 			Ui.Get<TabControl>(dialog, "tabControl1").SelectedIndex = 1;
 			Ui.ChooseFile(import);
-			using (Ui.OnDialog("MessageBoxForm", box => Ui.Click(box, "OK")))	//an import error's
+			using (Ui.OnDialog("MessageBoxForm", box => Ui.Click(box, "OK")))	//answers an import error
 				Ui.Get<Button>(dialog, "button4").PerformClick();
 			Ui.ChooseFile(export);
 			Ui.Get<Button>(dialog, "sa").PerformClick();
