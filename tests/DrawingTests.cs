@@ -15,7 +15,7 @@ public class DrawingTests : IDisposable
 
 	public DrawingTests()
 	{
-		_ticker.set_TickerPreferences(_prefs);
+		_ticker.SetTickerPreferences(_prefs);
 		_ticker.ClientSize = new Size(300, 34);
 	}
 

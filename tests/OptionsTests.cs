@@ -13,7 +13,7 @@ public class OptionsTests : StartedTicker
 	void WithOptions(Action<OptionsDialog> change)
 	{
 		Ui.OnDialog("OptionsDialog", dialog => { change((OptionsDialog)dialog); Ui.Click(dialog, "OK"); });
-		Ui.Call(_ticker, "contextMenu2_Click", _ticker, EventArgs.Empty);
+		Ui.Call(_ticker, "menuItemOptions_Click", _ticker, EventArgs.Empty);
 	}
 
 	static void Validate(OptionsDialog dialog, string handler, Control control)
@@ -103,9 +103,9 @@ public class OptionsTests : StartedTicker
 			Ui.Get<TabControl>(dialog, "tabControl1").SelectedIndex = 1;
 			Ui.ChooseFile(import);
 			using (Ui.OnDialog("MessageBoxForm", box => Ui.Click(box, "OK")))	//answers an import error
-				Ui.Get<Button>(dialog, "button4").PerformClick();
+				Ui.Get<Button>(dialog, "importOpml").PerformClick();
 			Ui.ChooseFile(export);
-			Ui.Get<Button>(dialog, "sa").PerformClick();
+			Ui.Get<Button>(dialog, "exportOpml").PerformClick();
 		});
 
 		Assert.Equal(new object[] { "C", "D" }, _ticker.FeedList.Keys.Cast<object>().ToArray());

@@ -54,10 +54,10 @@ public class TickerTests : StartedTicker
 		Ui.Call(ticker, "TickerMouseLeave", ticker, EventArgs.Empty);
 		Assert.True(timer.Enabled);
 
-		Ui.Call(ticker, "contextMenu5_Click", ticker, EventArgs.Empty);
+		Ui.Call(ticker, "menuItemStop_Click", ticker, EventArgs.Empty);
 		Ui.Call(ticker, "TickerMouseLeave", ticker, EventArgs.Empty);
 		Assert.False(timer.Enabled);
-		Ui.Call(ticker, "contextMenu4_Click", ticker, EventArgs.Empty);
+		Ui.Call(ticker, "menuItemStart_Click", ticker, EventArgs.Empty);
 		Assert.True(timer.Enabled);
 	}
 
@@ -101,7 +101,7 @@ public class TickerTests : StartedTicker
 			Image before = a._image;
 			_server.Put("A.xml", "<rss><channel><title>A</title><image><url>" + _server.Url("logo.png") + "</url></image>" +
 				"<item><title>Changed" + i + "</title></item></channel></rss>");
-			Ui.Call(ticker, "contextMenu6_Click", ticker, EventArgs.Empty);
+			Ui.Call(ticker, "menuItemRefresh_Click", ticker, EventArgs.Empty);
 			Ui.WaitFor(() => Shown().SequenceEqual(new[] { "Changed" + i, "B1" }) && a._image != before);
 			Assert.Equal(i, _server.Count("logo.png"));
 			if (before != null)
@@ -120,7 +120,7 @@ public class TickerTests : StartedTicker
 		Rectangle bounds = Rectangle.Empty;
 		Ui.OnDialog("About", about => { text = Ui.Find<Label>(about, l => true).Text; bounds = about.Bounds; Ui.Click(about, "OK"); });
 
-		Ui.Call(ticker, "contextMenu1_Click", ticker, EventArgs.Empty);
+		Ui.Call(ticker, "menuItemAbout_Click", ticker, EventArgs.Empty);
 
 		Assert.Contains("RSSNewsTicker", text);
 		Assert.Contains("0.9.6.0", text);
@@ -136,7 +136,7 @@ public class TickerTests : StartedTicker
 		ticker._preferences.dockStyle = 3;
 		Func<string> box = Ui.AnswerBox("Yes");
 
-		Ui.Call(ticker, "contextMenu3_Click", ticker, EventArgs.Empty);
+		Ui.Call(ticker, "menuItemExit_Click", ticker, EventArgs.Empty);
 
 		Assert.Contains("exit", box());
 		Assert.False(Ui.Get<bool>(ticker, "_isAppBarRegistered"));

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Summary description for CTickerItem.
+/// Summary description for BmpTickerItem.
 /// </summary>
 public class BmpTickerItem
 {

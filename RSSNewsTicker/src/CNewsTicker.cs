@@ -30,7 +30,7 @@ internal partial class CNewsTicker : CTickerControl
 		InitializeComponent();
 		InitForm();
 		_pToolTip = new ToolTip();
-		set_TickerPreferences(pPrefs);
+		SetTickerPreferences(pPrefs);
 		_bShouldRunTicker = true;
 	}
 
@@ -107,53 +107,53 @@ internal partial class CNewsTicker : CTickerControl
 	{
 		BackColor = System.Drawing.Color.White;
 		
-		_contextMenu1 = new ContextMenu();
-		_menuItem1 = new MenuItem();
-		_menuItem2 = new MenuItem();
-		_menuItem3 = new MenuItem();
-		_menuItem4 = new MenuItem();
-		_menuItem5 = new MenuItem();
-		_menuItem6 = new MenuItem();
+		_contextMenu = new ContextMenu();
+		_menuItemAbout = new MenuItem();
+		_menuItemOptions = new MenuItem();
+		_menuItemExit = new MenuItem();
+		_menuItemStart = new MenuItem();
+		_menuItemStop = new MenuItem();
+		_menuItemRefresh = new MenuItem();
 		
 		//right-click menu
-		_contextMenu1.MenuItems.Add(_menuItem1);
-		_contextMenu1.MenuItems.Add(_menuItem2);
-		_contextMenu1.MenuItems.Add(_menuItem3);
-		_contextMenu1.MenuItems.Add(_menuItem4);
-		_contextMenu1.MenuItems.Add(_menuItem5);
-		_contextMenu1.MenuItems.Add(_menuItem6);
+		_contextMenu.MenuItems.Add(_menuItemAbout);
+		_contextMenu.MenuItems.Add(_menuItemOptions);
+		_contextMenu.MenuItems.Add(_menuItemExit);
+		_contextMenu.MenuItems.Add(_menuItemStart);
+		_contextMenu.MenuItems.Add(_menuItemStop);
+		_contextMenu.MenuItems.Add(_menuItemRefresh);
 
 		// 
-		// _menuItem1 About
+		// About
 		//
-		_menuItem1.Index = 5;
-		_menuItem1.Text = "About...";
+		_menuItemAbout.Index = 5;
+		_menuItemAbout.Text = "About...";
 	
 		//Strings in context menu
-		_menuItem2.Index = 0;
-		_menuItem2.Text = "Options...";
+		_menuItemOptions.Index = 0;
+		_menuItemOptions.Text = "Options...";
 
 		// Refresh 
-		_menuItem6.Index = 1;
-		_menuItem6.Text = "Refresh Now...";
+		_menuItemRefresh.Index = 1;
+		_menuItemRefresh.Text = "Refresh Now...";
 
-		_menuItem4.Index = 2;
-		_menuItem4.Text = "Start...";
+		_menuItemStart.Index = 2;
+		_menuItemStart.Text = "Start...";
 
-		_menuItem5.Index = 3;
-		_menuItem5.Text = "Stop...";
+		_menuItemStop.Index = 3;
+		_menuItemStop.Text = "Stop...";
 
-		_menuItem3.Index = 4;
-		_menuItem3.Text = "Exit";
+		_menuItemExit.Index = 4;
+		_menuItemExit.Text = "Exit";
 		
-		this._menuItem6.Click += new System.EventHandler(this.contextMenu6_Click);
-		this._menuItem2.Click += new System.EventHandler(this.contextMenu2_Click);
-		this._menuItem3.Click += new System.EventHandler(this.contextMenu3_Click);
-		this._menuItem4.Click += new System.EventHandler(this.contextMenu4_Click);
-		this._menuItem5.Click += new System.EventHandler(this.contextMenu5_Click);
-		this._menuItem1.Click += new System.EventHandler(this.contextMenu1_Click);
+		this._menuItemRefresh.Click += new System.EventHandler(this.menuItemRefresh_Click);
+		this._menuItemOptions.Click += new System.EventHandler(this.menuItemOptions_Click);
+		this._menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
+		this._menuItemStart.Click += new System.EventHandler(this.menuItemStart_Click);
+		this._menuItemStop.Click += new System.EventHandler(this.menuItemStop_Click);
+		this._menuItemAbout.Click += new System.EventHandler(this.menuItemAbout_Click);
 
-		this.ContextMenu = _contextMenu1;
+		this.ContextMenu = _contextMenu;
 		//position on desktop
 		this.Location = new Point(30,100);
 		
@@ -179,7 +179,7 @@ internal partial class CNewsTicker : CTickerControl
 	}
 
 	//Show the About dialog while the ticker is paused
-	private void contextMenu1_Click(Object Sender, EventArgs Args)	
+	private void menuItemAbout_Click(Object Sender, EventArgs Args)	
 	{
 		// Cleared while the modal dialog is open so mouse leave and feed callbacks do not restart
 		// the ticker; a ticker the user stopped stays stopped afterwards.
@@ -199,7 +199,7 @@ internal partial class CNewsTicker : CTickerControl
 	}
 
 	//Handle option involving changes
-	private void contextMenu2_Click(Object Sender, EventArgs Args)
+	private void menuItemOptions_Click(Object Sender, EventArgs Args)
 	{
 		bool bRefresh = false;	//requires a full refresh
 		bool bWasRunning = this._bShouldRunTicker;	//a ticker the user stopped stays stopped
@@ -319,20 +319,17 @@ internal partial class CNewsTicker : CTickerControl
 		pFont.Dispose();
 		
 		//restart ticker; one the user stopped takes the new layout and stays stopped
-		this._bShouldRunTicker = true;
-		if (_bShouldRunTicker)
-			this.StartTicker (_preferences, bRefresh);
+		this.StartTicker (_preferences, bRefresh);
 		this._bShouldRunTicker = bWasRunning;
 		if (!bWasRunning)
 			this.StopTicker();
 
-	}//context menu 2
+	}//Options
 
 	//Exit from app
-	private void contextMenu3_Click(Object Sender, EventArgs Args)
+	private void menuItemExit_Click(Object Sender, EventArgs Args)
 	{
-		bool Yes = true;
-		if (MessageBoxHandler.ShowBoxYesNo("Are you sure you want to exit?") == Yes)
+		if (MessageBoxHandler.ShowBoxYesNo("Are you sure you want to exit?"))
 		{ 
 			//shutdown ticker
 			StopTicker();
@@ -348,7 +345,7 @@ internal partial class CNewsTicker : CTickerControl
 	}
 	
 	//Start the ticker after suspended
-	private void contextMenu4_Click(Object Sender, EventArgs Args)
+	private void menuItemStart_Click(Object Sender, EventArgs Args)
 	{
 		if (!_bShouldRunTicker)
 		{
@@ -358,14 +355,14 @@ internal partial class CNewsTicker : CTickerControl
 	}
 	
 	//Stop the ticker 
-	private void contextMenu5_Click(Object Sender, EventArgs Args)
+	private void menuItemStop_Click(Object Sender, EventArgs Args)
 	{
 		_bShouldRunTicker = false;
 		this.StopTicker();
 	}	
 	
 	//Refresh Now...
-	private void contextMenu6_Click (Object Sender, EventArgs Args)
+	private void menuItemRefresh_Click (Object Sender, EventArgs Args)
 	{
 		_pHandler.AsyncRefreshfeeds(true);
 	}
@@ -395,7 +392,7 @@ internal partial class CNewsTicker : CTickerControl
 		if (Args.Button != MouseButtons.Left || _pFeedsList == null || m_nTickerWidth <= 0)
 			return;
 		// The strip is scrolled by the offset and repeats every m_nTickerWidth pixels.
-		int x = (Args.X + System.Math.Abs(get_TickerWidth())) % m_nTickerWidth;
+		int x = (Args.X + System.Math.Abs(GetScrollOffset())) % m_nTickerWidth;
 		foreach (rssFeed feed in new System.Collections.ArrayList(_pFeedsList.Values))
 		{
 			if (!feed.enabled)
@@ -513,14 +510,14 @@ internal partial class CNewsTicker : CTickerControl
 	}
 
 	//Private data
-	private MenuItem _menuItem6;
-	private MenuItem _menuItem3;
-	private MenuItem _menuItem2;
-	private MenuItem _menuItem1;
-	private MenuItem _menuItem4;
-	private MenuItem _menuItem5;
+	private MenuItem _menuItemRefresh;
+	private MenuItem _menuItemExit;
+	private MenuItem _menuItemOptions;
+	private MenuItem _menuItemAbout;
+	private MenuItem _menuItemStart;
+	private MenuItem _menuItemStop;
 
-	private System.Windows.Forms.ContextMenu _contextMenu1;
+	private System.Windows.Forms.ContextMenu _contextMenu;
 
 	private CRSSHandler _pHandler;
 

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using System.Drawing;
 
 /// <summary>
-/// Summary description for CSerializer.
+/// Summary description for CPerferences.
 /// </summary>
 [Serializable()]
 public class CPerferences

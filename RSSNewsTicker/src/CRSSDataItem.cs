@@ -7,7 +7,7 @@ using System.Drawing.Text;	//TextRenderingHint
 using RSSNewsTicker;
 
 /// <summary>
-/// Summary description for CRSSItem.
+/// Summary description for CRSSDataItem.
 /// </summary>
 //Simple class that implements the ITickerData interface, adding important fields of data needed
 //for tracking our RSS items
@@ -109,10 +109,10 @@ internal partial class CRSSDataItem : ITickerData, ICloneable
 	//Allow these to be used when removing an item from ticker display
 	public bool _beenRead;
 	/// <summary>
-	/// _loc1 and the extents are pixel positions filled in while drawing, used to find which item
+	/// _location and the extents are pixel positions filled in while drawing, used to find which item
 	/// sits under a ticker position.
 	/// </summary>
-	public Point _loc1;	//location of item in ticker (left edge)
+	public Point _location;	//location of item in ticker (left edge)
 	public int _titleLength;
 	public int _leftExtent;
 	public int _rightExtent;

@@ -210,8 +210,7 @@ internal partial class CRSSHandler
 		// fetched.
 		feed._itemsTable.Clear();
 
-		DateTime dt = new DateTime (0);
-		feed.lastretrieved = dt;
+		feed.lastretrieved = new DateTime (0);
 	
 	}
 

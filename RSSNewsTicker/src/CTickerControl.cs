@@ -107,7 +107,7 @@ public partial class CTickerControl : CAppBar
 			_destRect = new Rectangle (0, 0, base.ClientRectangle.Width, this.ClientRectangle.Height);
 		}
 
-		base.Opacity = (double)pPrefs.opacity;
+		base.Opacity = pPrefs.opacity;
 		//#pixels per smooth scroll
 		m_nScrollSmoothness = pPrefs.scrollsmoothness;
 		//time in ms between smooth scrolls
@@ -172,27 +172,21 @@ public partial class CTickerControl : CAppBar
 
 		Font stringFont1 = new Font(_preferences.font_name, _preferences.font_size);
 		
-		System.Drawing.Color color1 = System.Drawing.Color.FromArgb (_preferences.background_color.r, 
-			_preferences.background_color.g, _preferences.background_color.b);
-		System.Drawing.Color color2 = color1;
-		SolidBrush bgBrush = new SolidBrush(color2);
+		SolidBrush bgBrush = new SolidBrush(System.Drawing.Color.FromArgb (_preferences.background_color.r, 
+			_preferences.background_color.g, _preferences.background_color.b));
 
-		System.Drawing.Color color3 = System.Drawing.Color.FromArgb (_preferences.text_color.r, 
-			_preferences.text_color.g, _preferences.text_color.b);
-		System.Drawing.Color color4 = color3;
-		SolidBrush strBrush = new SolidBrush(color4);
+		SolidBrush strBrush = new SolidBrush(System.Drawing.Color.FromArgb (_preferences.text_color.r, 
+			_preferences.text_color.g, _preferences.text_color.b));
 
 		SizeF stringSize = g.MeasureString (pTextinTicker, stringFont1);
 		m_nTickerWidth = System.Math.Max((int)stringSize.Width, 1);	//Width of the ticker text, 1 for none
 
-		Rectangle s2 = base.ClientRectangle;
+		Rectangle s = base.ClientRectangle;
 		//Number of repeated sources we need to include in tickerbitmap
-		int twoTickers = s2.Width + m_nTickerWidth;
+		int twoTickers = s.Width + m_nTickerWidth;
 		// Enough copies to cover the client width plus one text width. For client 800 and text
 		// 300: 1100/300+1 = 4 copies.
 		int iNumCopiesOfTicker = twoTickers / m_nTickerWidth + 1;
-
-		Rectangle s = base.ClientRectangle;
 
 		Bitmap bm = new Bitmap(twoTickers, s.Height, g);
 		Graphics g2 = Graphics.FromImage(bm);
@@ -259,7 +253,7 @@ public partial class CTickerControl : CAppBar
 				foreach (CRSSDataItem item in new ArrayList(feed._itemsTable.Values))
 				{
 					String text = item.String;
-					item._loc1 = new Point(x, 0);
+					item._location = new Point(x, 0);
 					item._leftExtent = x;
 					item._rightExtent = x + (int)g.MeasureString(text, font).Width;
 					texts.Add(new DictionaryEntry(x, text));
@@ -364,12 +358,11 @@ public partial class CTickerControl : CAppBar
 		get {return _pFeedsList; }
 	}
 	
-	public int get_TickerWidth ()
+	public int GetScrollOffset ()
 	{
-		// Returns the current scroll offset, despite the name.
 		return this._nAbsOffset;
 	}
-	public void set_TickerPreferences(preferences pPrefs)
+	public void SetTickerPreferences(preferences pPrefs)
 	{
 		this._preferences = pPrefs;
 	}

@@ -5,7 +5,7 @@ using System.Xml;
 using System.Collections;
 
 /// <summary>
-/// Summary description for CFeedInfo.
+/// Summary description for FeedInfo.
 /// </summary>
 internal class FeedInfo
 {

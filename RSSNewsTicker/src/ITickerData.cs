@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using RSSNewsTicker;
 
 /// <summary>
-/// Summary description for CITickerData.
+/// Summary description for ITickerData.
 /// </summary>
 internal abstract class ITickerData
 {
