@@ -70,8 +70,8 @@ namespace XmlFeeds
 		private System.Windows.Forms.Label labelFontStyle;
 		private System.Windows.Forms.ColumnHeader status;
 		private System.Windows.Forms.GroupBox groupBox6;
-		private System.Windows.Forms.Button button4;
-		private System.Windows.Forms.Button sa;
+		private System.Windows.Forms.Button importOpml;
+		private System.Windows.Forms.Button exportOpml;
 		private System.Windows.Forms.CheckBox checkBox1;
 		private System.Windows.Forms.StatusBar statusBar1;
 		private RSSNewsTicker.preferences _preferences;
@@ -178,8 +178,8 @@ namespace XmlFeeds
 			this.colorTextBox = new System.Windows.Forms.TextBox();
 			this.tabFeeds = new System.Windows.Forms.TabPage();
 			this.groupBox6 = new System.Windows.Forms.GroupBox();
-			this.sa = new System.Windows.Forms.Button();
-			this.button4 = new System.Windows.Forms.Button();
+			this.exportOpml = new System.Windows.Forms.Button();
+			this.importOpml = new System.Windows.Forms.Button();
 			this.groupBox5 = new System.Windows.Forms.GroupBox();
 			this.checkBox1 = new System.Windows.Forms.CheckBox();
 			this.label1 = new System.Windows.Forms.Label();
@@ -557,7 +557,7 @@ namespace XmlFeeds
 			this.foreColor.Size = new System.Drawing.Size(160, 24);
 			this.foreColor.TabIndex = 5;
 			this.foreColor.Text = "Change Ticker Color";
-			this.foreColor.Click += new System.EventHandler(this.button5_Click);
+			this.foreColor.Click += new System.EventHandler(this.foreColor_Click);
 			// 
 			// backgroundColor
 			// 
@@ -566,7 +566,7 @@ namespace XmlFeeds
 			this.backgroundColor.Size = new System.Drawing.Size(160, 24);
 			this.backgroundColor.TabIndex = 4;
 			this.backgroundColor.Text = "Change Background Color";
-			this.backgroundColor.Click += new System.EventHandler(this.button4_Click_1);
+			this.backgroundColor.Click += new System.EventHandler(this.backgroundColor_Click);
 			// 
 			// colorTextBox
 			// 
@@ -592,8 +592,8 @@ namespace XmlFeeds
 			// 
 			// groupBox6
 			// 
-			this.groupBox6.Controls.Add(this.sa);
-			this.groupBox6.Controls.Add(this.button4);
+			this.groupBox6.Controls.Add(this.exportOpml);
+			this.groupBox6.Controls.Add(this.importOpml);
 			this.groupBox6.Location = new System.Drawing.Point(232, 16);
 			this.groupBox6.Name = "groupBox6";
 			this.groupBox6.Size = new System.Drawing.Size(128, 104);
@@ -601,21 +601,21 @@ namespace XmlFeeds
 			this.groupBox6.TabStop = false;
 			this.groupBox6.Text = "opml";
 			// 
-			// sa
+			// exportOpml
 			// 
-			this.sa.Location = new System.Drawing.Point(32, 56);
-			this.sa.Name = "sa";
-			this.sa.TabIndex = 1;
-			this.sa.Text = "Export";
-			this.sa.Click += new System.EventHandler(this.button5_Click_1);
+			this.exportOpml.Location = new System.Drawing.Point(32, 56);
+			this.exportOpml.Name = "exportOpml";
+			this.exportOpml.TabIndex = 1;
+			this.exportOpml.Text = "Export";
+			this.exportOpml.Click += new System.EventHandler(this.exportOpml_Click);
 			// 
-			// button4
+			// importOpml
 			// 
-			this.button4.Location = new System.Drawing.Point(32, 24);
-			this.button4.Name = "button4";
-			this.button4.TabIndex = 0;
-			this.button4.Text = "Import";
-			this.button4.Click += new System.EventHandler(this.button4_Click_2);
+			this.importOpml.Location = new System.Drawing.Point(32, 24);
+			this.importOpml.Name = "importOpml";
+			this.importOpml.TabIndex = 0;
+			this.importOpml.Text = "Import";
+			this.importOpml.Click += new System.EventHandler(this.importOpml_Click);
 			// 
 			// groupBox5
 			// 
@@ -704,13 +704,13 @@ namespace XmlFeeds
 			// 
 			this.add.Index = 0;
 			this.add.Text = "Add New Feed";
-			this.add.Click += new System.EventHandler(this.add_Click_1);
+			this.add.Click += new System.EventHandler(this.add_Click);
 			// 
 			// remove
 			// 
 			this.remove.Index = 1;
 			this.remove.Text = "Remove this feed";
-			this.remove.Click += new System.EventHandler(this.remove_Click_1);
+			this.remove.Click += new System.EventHandler(this.remove_Click);
 			// 
 			// tabPage1
 			// 
@@ -1040,13 +1040,9 @@ namespace XmlFeeds
 		private void OptionsDialog_Load(object sender, System.EventArgs e)
 		{
 			listView1.CheckBoxes = true;
-			Color backgroundColor;
 			// Colours are rebuilt from RGB only, so the preview is always fully opaque.
-			backgroundColor = Color.FromArgb(_preferences.background_color.r, _preferences.background_color.g, _preferences.background_color.b);
-			Color textColor;
-			textColor = Color.FromArgb(_preferences.text_color.r, _preferences.text_color.g, _preferences.text_color.b);
-			colorTextBox.BackColor = backgroundColor;
-			colorTextBox.ForeColor = textColor;
+			colorTextBox.BackColor = Color.FromArgb(_preferences.background_color.r, _preferences.background_color.g, _preferences.background_color.b);
+			colorTextBox.ForeColor = Color.FromArgb(_preferences.text_color.r, _preferences.text_color.g, _preferences.text_color.b);
 
 			descLengthTextBox.Text = Convert.ToString(_preferences.descriptionLength);
 
@@ -1080,7 +1076,7 @@ namespace XmlFeeds
 
 		}
 
-		private void add_Click_1(object sender, System.EventArgs e)
+		private void add_Click(object sender, System.EventArgs e)
 		{
 			listView1.BeginUpdate();
 			// BeginUpdate runs before the modal dialog opens, so the list view stays frozen until
@@ -1128,7 +1124,7 @@ namespace XmlFeeds
 			listView1.EndUpdate();
 		}
 
-		private void remove_Click_1(object sender, System.EventArgs e)
+		private void remove_Click(object sender, System.EventArgs e)
 		{
 			ListViewItem item = listView1.FocusedItem;
 			if(item != null)
@@ -1143,9 +1139,8 @@ namespace XmlFeeds
 						_feeds.Remove(item.SubItems[0].Text);
 						_feedsChanged = true;
 					}
-					catch(Exception ex)
+					catch(Exception)
 					{
-						string x = ex.Message;
 					}
 				}
 			}
@@ -1173,7 +1168,7 @@ namespace XmlFeeds
 			}
 		}
 
-		private void button4_Click_1(object sender, System.EventArgs e)
+		private void backgroundColor_Click(object sender, System.EventArgs e)
 		{
 			colorBackground.AnyColor = true;
 			// The dialog opens on the current preview colour, and the preference is written only
@@ -1195,7 +1190,7 @@ namespace XmlFeeds
 			}
 		}
 
-		private void button5_Click(object sender, System.EventArgs e)
+		private void foreColor_Click(object sender, System.EventArgs e)
 		{
 			colorText.AnyColor = true;
 		colorText.Color = colorTextBox.ForeColor; 
@@ -1228,9 +1223,9 @@ namespace XmlFeeds
                 {
                     // The preference is updated and flagged only when the number actually differs,
                     // so retyping the same value changes nothing.
-                    if(_preferences.descriptionLength != Convert.ToInt32(descLengthTextBox.Text))
+                    if(_preferences.descriptionLength != result)
                     {
-                        _preferences.descriptionLength = Convert.ToInt32(descLengthTextBox.Text);                        
+                        _preferences.descriptionLength = result;
                         e.Cancel=false;
                         _preferencesChanged = true;
                     }
@@ -1282,7 +1277,7 @@ namespace XmlFeeds
 		{
 		}
 
-		private void button4_Click_2(object sender, System.EventArgs e)
+		private void importOpml_Click(object sender, System.EventArgs e)
 		{
 			Stream myStream = null;
 			OpenFileDialog openFileDialog1 = new OpenFileDialog();
@@ -1353,7 +1348,7 @@ namespace XmlFeeds
 			}	
 		}
 
-		private void button5_Click_1(object sender, System.EventArgs e)
+		private void exportOpml_Click(object sender, System.EventArgs e)
 		{
 			Stream myStream;
 			SaveFileDialog saveFileDialog1 = new SaveFileDialog();
@@ -1445,7 +1440,7 @@ namespace XmlFeeds
 		{
 			// The bar runs from 1 to 20, so opacity moves in steps of 0.05. For example, Value 10
 			// gives 10/20 = 0.5.
-			get { return ((float)opacityBar.Value)/((float)opacityBar.Maximum); }
+			get { return (float)opacityBar.Value / opacityBar.Maximum; }
 			// The cast truncates, so 0.57 * 20 = 11.4 becomes 11. Any value under 0.05 yields 0,
 			// which is below the bar's Minimum of 1, and TrackBar throws
 			// ArgumentOutOfRangeException for it.
